@@ -18,8 +18,10 @@ namespace InfinityWarclicker.Platform
 
     public LocalStorage()
     {
+      // Create: on desktop .NET the personal folder is $HOME/Documents, which may not exist yet,
+      // and a missing folder would come back as "" and put the files in the working directory.
       _localFolder = Environment.GetFolderPath(
-        Environment.SpecialFolder.Personal);
+        Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
 
       _localDbName = _localFolder + "/LocalDb.sqlite";
     }

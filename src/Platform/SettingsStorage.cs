@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using InfinityWarclicker.Data;
 
 namespace InfinityWarclicker.Platform
 {
@@ -14,6 +15,21 @@ namespace InfinityWarclicker.Platform
     public SettingsStorage()
     {
       _localStorage = new LocalStorage();
+    }
+
+    /// <summary>
+    /// A missing or empty file gives the default settings.
+    /// </summary>
+    public GameSettings LoadGameSettings()
+    {
+      string json = _localStorage.LoadFromFile(DroidUserSettings);
+
+      return JsonConvert.DeserializeObject<GameSettings>(json) ?? new GameSettings();
+    }
+
+    public void SaveGameSettings(GameSettings gameSettings)
+    {
+      _localStorage.SaveToFile(DroidUserSettings, JsonConvert.SerializeObject(gameSettings));
     }
   }
 }

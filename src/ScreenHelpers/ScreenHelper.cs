@@ -5,7 +5,6 @@ using InfinityWarclicker.GamePlay.Ultimates;
 using InfinityWarclicker.GamePlay.Units;
 using InfinityWarclicker.Tools;
 using InfinityWarclicker.UI;
-using InfinityWarclicker.Utilities;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System;

@@ -5,6 +5,11 @@ using Microsoft.Xna.Framework;
 
 namespace InfinityWarclicker.Tools
 {
+    public delegate void TeamActionEventDelegate(TeamColor teamColor);
+    public delegate void TeamActionsEventDelegate(TeamColor teamColor, int amount);
+    public delegate void TeamActionParameterizedEventDelegate(TeamColor teamColor, string parameter);
+    public delegate void TeamActionsParameterizedEventDelegate(TeamColor teamColor, string parameter, int amount);
+
     /// <summary>
     /// Central hub that decouples senders from listeners; each Raise method calls its event only
     /// when it has subscribers. Handlers run synchronously on the caller's thread, in subscription

@@ -33,25 +33,25 @@ namespace InfinityWarclicker.UI
     }
 
     public UIButton(
-      System.Action clickAction,
-      Texture2D sheet,
-      Point baseOffsets,
+      System.Action action,
+      Texture2D texture,
+      Point baseOffset,
       Point baseSize,
-      ScreenHelpers.Alignment horizontalAlignment,
+      ScreenHelpers.Alignment horisontalAlignment,
       ScreenHelpers.Alignment verticalAlignment) :
       base("UIButton",
-            clickAction,
-            baseOffsets,
+            action,
+            baseOffset,
             baseSize,
-            horizontalAlignment,
+            horisontalAlignment,
             verticalAlignment)
     {
-      if (sheet == null)
+      if (texture == null)
       {
-        throw new System.ArgumentNullException("sheet");
+        throw new System.ArgumentNullException("texture");
       }
 
-      _sheet = sheet;
+      _sheet = texture;
 
       _enabledStateFrame = new Rectangle(
         0, 0, BaseSize.X, BaseSize.Y);

@@ -33,5 +33,20 @@ namespace InfinityWarclicker.UI
         public UIImage Underline { get { return _underline; } private set { _underline = value; } }
 
         #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// Size comes from measuring the caption with the font, as for UILabel.
+        /// </summary>
+        public UILink(System.Action clickAction, SpriteFont spriteFont, string caption, Color color, Point baseOffsets, Alignment horizontalAlignment, Alignment verticalAlignment)
+            : base("UILink", clickAction, baseOffsets, spriteFont.MeasureString(!string.IsNullOrEmpty(caption) ? caption : "").ToPoint(), horizontalAlignment, verticalAlignment)
+        {
+            _font = spriteFont;
+            _caption = !string.IsNullOrEmpty(caption) ? caption : "";
+            _foreColor = color;
+        }
+
+        #endregion
     }
 }

@@ -124,7 +124,7 @@ namespace InfinityWarclicker.GamePlay.AI
 
         private void EventSystem_GameStateChanged()
         {
-            if (_gameCore.State == GameStates.OnBoard)
+            if (_gameCore.State == GameState.Battle)
             {
                 SpendFreeGraphonium();
 
@@ -147,7 +147,7 @@ namespace InfinityWarclicker.GamePlay.AI
         /// </summary>
         private void SpendFreeGraphonium()
         {
-            while ((_aiTeam.Graphonium >= _aiTeam.DefenceFullPrice) || (_aiTeam.Graphonium >= _aiTeam.DefenceFullPrice))
+            while ((_aiTeam.Graphonium >= _aiTeam.DefenceFullPrice) || (_aiTeam.Graphonium >= _aiTeam.AttackFullPrice))
             {
                 if (_aiTeam.Graphonium >= _aiTeam.DefenceFullPrice)
                 {

@@ -283,7 +283,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
 
         private void EventSystem_GameStateChanged()
         {
-            if (this._gameCore.State == GameState.Stop)
+            if (this._gameCore.State == GameState.PreparingToBattle)
             {
                 FinishUltimates();
                 ClearAllLists();

@@ -1,5 +1,4 @@
 using InfinityWarclicker.GamePlay.Graphics;
-using InfinityWarclicker.GamePlay.Graphics.Renderers;
 using InfinityWarclicker.GamePlay.Managers;
 using InfinityWarclicker.Platform;
 using InfinityWarclicker.ScreenHelpers;
@@ -252,14 +251,14 @@ namespace InfinityWarclicker.GamePlay.Scenes
             _plusUnitTexture = content.Load<Texture2D>("Sprites\\UIElements\\Icons\\PlusUnit");
 
             // For temporary units indication
-            _blueUnitButtonsPanel = BindElement(RootPanel, new UIPanel(transparent: null,
+            _blueUnitButtonsPanel = BindElement(RootPanel, new UIPanel(sprite: null,
                  baseOffset: new Point(1, 94),
                  baseSize: new Point(639, 320),
                  horisontalAlignment: Alignment.Start,
                  verticalAlignment: Alignment.End));
             // Red's twin panel mirrors the blue one from the right edge. The confirm handlers only
             // ever add icons to the blue panel.
-            _redUnitButtonsPanel = BindElement(RootPanel, new UIPanel(transparent: null,
+            _redUnitButtonsPanel = BindElement(RootPanel, new UIPanel(sprite: null,
                  baseOffset: new Point(1, 94),
                  baseSize: new Point(639, 320),
                  horisontalAlignment: Alignment.End,
@@ -409,7 +408,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
             // The frame size equals the blue refinery button's 350x205 size, so the animation
             // exactly covers the button it is bound to.
             var blueGraphoniumAnim = new Animation(blueGraphoniumAnimTexture, 2, 2, new Point(350, 205), false, 3750, 0, 3);
-            _blueGraphoniumAccumulation = BindAnimator(_blueGraphoniumButton, new UIAnimator(blueGraphoniumAnim, new Point(0, 0))
+            _blueGraphoniumAccumulation = BindAnimator(_blueGraphoniumButton, new UIAnimator(blueGraphoniumAnim, new Point(0, 0), Alignment.Start, Alignment.Start)
             { Layer = 0.00005f });
             _blueGraphoniumAccumulation.Start();
 
@@ -475,9 +474,9 @@ namespace InfinityWarclicker.GamePlay.Scenes
 
         private void CurrentEventSystem_GameStateChanged()
         {
-            // Only the transition to Over clears state. Other state changes leave floating icons
-            // and accumulations untouched.
-            if (_gameCore.State == BattleState.Over)
+            // Only the transition to PreparingToBattle, which ends every battle, clears state.
+            // Other state changes leave floating icons and accumulations untouched.
+            if (_gameCore.State == GameState.PreparingToBattle)
             {
                 // Keys are copied to a list because removing entries while enumerating the
                 // dictionary directly would throw.

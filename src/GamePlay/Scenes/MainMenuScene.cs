@@ -110,8 +110,9 @@ namespace InfinityWarclicker.GamePlay.Scenes
             BindElement(_rightPanel, new UILabel(CommonContent.MediumFont, CurrentLocalizer.GetString("LabelElapsedTime"), Color.White, new Point(0, 500), Alignment.Start, Alignment.Start)); 
             _elapsedTimeValue = BindElement(_rightPanel, new UILabel(CommonContent.MediumFont, string.Empty, Color.White, new Point(0, 500), Alignment.End, Alignment.Start)); 
 
-            // The version text is fixed in code, not read from the package.
-            BindElement(RootPanel, new UILabel(CommonContent.SmallFont, CurrentLocalizer.GetString("CaptionVersion") + " 2.20.136", Color.White, new Point(20, 20), Alignment.End, Alignment.End)); 
+            // The version is MainGame.Version, fixed in code rather than read from the package, put
+            // into the "{0}" of the CaptionVersion format.
+            BindElement(RootPanel, new UILabel(CommonContent.SmallFont, string.Format(CurrentLocalizer.GetString("CaptionVersion"), MainGame.Version), Color.White, new Point(20, 20), Alignment.End, Alignment.End)); 
         }
 
         private void CurrentEventSystem_GameStateChanged()

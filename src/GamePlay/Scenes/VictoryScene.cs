@@ -217,9 +217,9 @@ namespace InfinityWarclicker.GamePlay.Scenes
             if (sceneName == "Victory")
             {
                 _time = default;
-                // Computed once per visit, so later changes to the game state do not alter the
-                // displayed target.
-                _totalGlorsComputed = _gameCore.CalculateGlors(false);
+                // The doubled victory total, as credited on return to the menu. Computed once per
+                // visit, so later changes to the game state do not alter the displayed target.
+                _totalGlorsComputed = _gameCore.CalculateGlors(true);
                 // Glors added per millisecond so the count reaches the total in CountTime; for
                 // example 5000 glors gives 2.5 per millisecond. A total of zero gives a step of
                 // zero and no count-up at all.

@@ -1,0 +1,11 @@
+using Microsoft.Xna.Framework;
+
+namespace InfinityWarclicker.GamePlay.Scenes
+{
+    public struct PointerState
+    {
+        public Vector2 Position { get; set; }
+
+        public bool IsPressed { get; set; }
+    }
+}
