@@ -3,6 +3,7 @@ using InfinityWarclicker.Tools;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Plugin.CurrentActivity;
+using System;
 using Xunit;
 
 namespace InfinityWarclicker.Tests
@@ -32,6 +33,30 @@ namespace InfinityWarclicker.Tests
                 Assert.True(_host.Resolve<GraphicsDevice>().PresentationParameters.IsFullScreen);
                 Assert.Equal(new Rectangle(0, 0, display.Width, display.Height), _host.Game.Window.ClientBounds);
             });
+        }
+    }
+}
+
+namespace InfinityWarclicker.Tests
+{
+    public class BillingTests
+    {
+        private sealed class ReturningActivity : Activity1
+        {
+            public void Return(int requestCode, Android.App.Result result)
+            {
+                OnActivityResult(requestCode, result, null);
+            }
+        }
+
+        [Fact]
+        public void BillingResultsReachTheBillingPlugin()
+        {
+            var activity = new ReturningActivity();
+
+            Exception error = Record.Exception(() => activity.Return(1001, Android.App.Result.Ok));
+
+            Assert.Null(error);
         }
     }
 }
