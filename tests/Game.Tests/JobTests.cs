@@ -75,6 +75,20 @@ namespace InfinityWarclicker.Tests
             });
         }
 
+        /// <summary>
+        /// Teleports take the fallen side's refinery, the field ends the battle, and the end
+        /// screen counts its total up for its 2 s.
+        /// </summary>
+        private T EndBattle<T>(TeamColor fallen, string sceneName) where T : AbstractUI, IScene
+        {
+            _host.Run(() => { for (int i = 0; i < 150; i++) _events.RaiseConquerRequested(fallen); });
+            Simulate(1, 10);
+            var scene = _host.Scene<T>(sceneName);
+            Assert.Same(scene, _host.CurrentScene);
+            _host.Run(() => { for (int i = 0; i < 25; i++) scene.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(100))); });
+            return scene;
+        }
+
         [Fact]
         public void MainMenuShowsLifetimeStatsAndVersion()
         {
@@ -241,12 +255,8 @@ namespace InfinityWarclicker.Tests
             PlayerData player = _core.CurrentPlayerData;
             int glors = player.GlorsTotal, level = player.ThreatLevelCurrent, refineries = player.RefineriesTotal;
 
-            _host.Run(() => { for (int i = 0; i < 150; i++) _events.RaiseConquerRequested(TeamColor.Red); });
-            Simulate(1, 10);
-            var victory = _host.Scene<VictoryScene>("Victory");
-            Assert.Same(victory, _host.CurrentScene);
+            var victory = EndBattle<VictoryScene>(TeamColor.Red, "Victory");
             int total = _core.CalculateGlors(true);
-            _host.Run(() => { for (int i = 0; i < 25; i++) victory.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(100))); });
             Assert.Contains(total.ToString(), GameHost.Captions(victory));
 
             _host.Tap(victory, Strings.CaptionConfirm);
@@ -267,12 +277,8 @@ namespace InfinityWarclicker.Tests
             PlayerData player = _core.CurrentPlayerData;
             int glors = player.GlorsTotal, level = player.ThreatLevelCurrent;
 
-            _host.Run(() => { for (int i = 0; i < 150; i++) _events.RaiseConquerRequested(TeamColor.Blue); });
-            Simulate(1, 10);
-            var defeat = _host.Scene<DefeatScene>("Defeat");
-            Assert.Same(defeat, _host.CurrentScene);
+            var defeat = EndBattle<DefeatScene>(TeamColor.Blue, "Defeat");
             int total = _core.CalculateGlors(false);
-            _host.Run(() => { for (int i = 0; i < 25; i++) defeat.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(100))); });
             Assert.Contains(total.ToString(), GameHost.Captions(defeat));
 
             _host.Tap(defeat, Strings.CaptionRetreat);
