@@ -85,8 +85,15 @@ namespace InfinityWarclicker.Tests
         /// </summary>
         public void Tap(AbstractUI scene, string caption)
         {
-            UIActiveElement element = ActiveElements(scene).Single(e => e.Nodes.OfType<UILabel>().Any(l => l.Caption == caption));
-            Tap(element);
+            Tap(Element(scene, caption));
+        }
+
+        /// <summary>
+        /// The scene's one tappable element that carries the caption.
+        /// </summary>
+        public static UIActiveElement Element(AbstractUI scene, string caption)
+        {
+            return ActiveElements(scene).Single(e => e.Nodes.OfType<UILabel>().Any(l => l.Caption == caption));
         }
 
         public void Tap(UIActiveElement element)

@@ -316,8 +316,8 @@ namespace InfinityWarclicker.Tests
         [Fact]
         public void ThreatLevelMovesWithinOneAndTheBestLevelAndIsSaved()
         {
-            UIButton increase = GameHost.ActiveElements(_menu).OfType<UIButton>().Single(b => b.Nodes.OfType<UILabel>().Any(l => l.Caption == Strings.CaptionIncrease));
-            UIButton decrease = GameHost.ActiveElements(_menu).OfType<UIButton>().Single(b => b.Nodes.OfType<UILabel>().Any(l => l.Caption == Strings.CaptionDecrease));
+            UIActiveElement increase = GameHost.Element(_menu, Strings.CaptionIncrease);
+            UIActiveElement decrease = GameHost.Element(_menu, Strings.CaptionDecrease);
             _host.Run(() =>
             {
                 _core.CurrentPlayerData.ThreatLevelMax = 3;
