@@ -56,12 +56,12 @@ namespace InfinityWarclicker.UI
     }
 
     /// <summary>
-    /// Only the millisecond component of elapsed time is passed, so frame times of a second or more
-    /// lose their whole seconds.
+    /// The whole elapsed time is passed in milliseconds, so frame times of a second or more keep
+    /// their whole seconds.
     /// </summary>
     public void Update(GameTime gameTime)
     {
-      _currentAnimation.Play(gameTime.ElapsedGameTime.Milliseconds);
+      _currentAnimation.Play((int)gameTime.ElapsedGameTime.TotalMilliseconds);
     }
   }
 }

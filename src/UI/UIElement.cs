@@ -212,9 +212,10 @@ namespace InfinityWarclicker.UI
             _position.X += scaledX;
             ShiftBaseOffsetByX(xPixels);
 
+            // Children's offsets are relative to this element, so only their positions move.
             foreach (var node in _nodes)
             {
-                node.ShiftBaseOffsetByX(xPixels, scaledX);
+                node.ShiftBaseOffsetByX(0, scaledX);
             }
         }
 
@@ -225,7 +226,7 @@ namespace InfinityWarclicker.UI
 
             foreach (var node in _nodes)
             {
-                node.ShiftBaseOffsetByY(yPixels, scaledY);
+                node.ShiftBaseOffsetByY(0, scaledY);
             }
         }
 

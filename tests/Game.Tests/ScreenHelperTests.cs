@@ -2,6 +2,7 @@ using System;
 using InfinityWarclicker.GamePlay;
 using InfinityWarclicker.ScreenHelpers;
 using InfinityWarclicker.Tools;
+using InfinityWarclicker.UI;
 using Microsoft.Xna.Framework;
 using Xunit;
 
@@ -46,6 +47,21 @@ namespace InfinityWarclicker.Tests
             var anchor = new Anchor(null, new Vector2(0, 10));
             helper.UpdateScreenXYPosition(anchor);
             Assert.Equal(new Vector2(640, 691.2f), anchor.ScreenPosition);
+        }
+
+        [Fact]
+        public void AShiftedParentCarriesItsChildOnceAlsoAfterRelayout()
+        {
+            ScreenHelper helper = Helper(1280, 640);
+            var parent = new UIPanel(null, new Point(100, 100), new Point(200, 200), Alignment.Start, Alignment.Start);
+            var child = new UIPanel(null, new Point(10, 20), new Point(50, 50), Alignment.Start, Alignment.Start);
+            child.ChangeRoot(parent);
+            parent.UpdateBounds(helper);
+
+            parent.ShiftBaseOffsetByXY(30, -40, 30f, -40f);
+            Assert.Equal(new Vector2(140, 80), child.Position);
+            parent.UpdateBounds(helper);
+            Assert.Equal(new Vector2(140, 80), child.Position);
         }
 
         private sealed class SizedWindow : GameWindow

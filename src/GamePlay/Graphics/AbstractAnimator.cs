@@ -48,7 +48,7 @@ namespace InfinityWarclicker.GamePlay.Graphics
         {
             // Unlike the other methods this has no null check, so an animation must be set before
             // Update is called.
-            _currentAnimation.Play(gameTime.ElapsedGameTime.Milliseconds);
+            _currentAnimation.Play((int)gameTime.ElapsedGameTime.TotalMilliseconds);
         }
     }
 }
