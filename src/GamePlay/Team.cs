@@ -278,6 +278,8 @@ namespace InfinityWarclicker.GamePlay
             _graphonium = 0;
             _defenceLevel = 1;
             _attackLevel = 1;
+            _defenceBonusDuration = 0;
+            _attackBonusDuration = 0;
 
             _totalGraphonium = 0;
             _totalUnitsMobilized = 0;

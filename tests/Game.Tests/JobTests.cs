@@ -6,7 +6,9 @@ using InfinityWarclicker.Data;
 using InfinityWarclicker.GamePlay;
 using InfinityWarclicker.GamePlay.Managers;
 using InfinityWarclicker.GamePlay.Scenes;
+using InfinityWarclicker.GamePlay.Units;
 using InfinityWarclicker.Platform;
+using InfinityWarclicker.ScreenHelpers;
 using InfinityWarclicker.Tools;
 using InfinityWarclicker.UI;
 using Microsoft.Xna.Framework;
@@ -158,6 +160,12 @@ namespace InfinityWarclicker.Tests
 
             List<string> spawned = Blue.InlineUnits.SelectMany(line => line).Select(unit => unit.Tag).ToList();
             Assert.Equal(new[] { "Devider", "Dissolver", "Melter" }, spawned.OrderBy(tag => tag));
+            Unit runner = Blue.InlineUnits.First(line => line.Count > 0)[0];
+            _host.Run(() => runner.ShiftByX(42f, _host.Resolve<ScreenHelper>()));
+            Simulate(1, 10);
+            Assert.Equal(UnitState.Teleport, runner.Animator.State);
+            Simulate(13, 100);
+            Assert.Equal(149, Red.RefineryProtection);
             Simulate(10, 100);
             Assert.All(Blue.InlineUnits.SelectMany(line => line), unit => Assert.True(unit.IngamePosition.X > -26f));
 

@@ -263,10 +263,10 @@ namespace InfinityWarclicker.GamePlay.AI
             }
             
             _currentAIUpdate();
-            // Milliseconds is only the millisecond component of the TimeSpan, so frames of a
-            // second or longer lose whole seconds.
-            _clickActionCooldown -= gameTime.ElapsedGameTime.Milliseconds;
-            _aiBehaviorDuration -= gameTime.ElapsedGameTime.Milliseconds;
+            // The whole frame time in milliseconds, so frames of a second or longer keep their
+            // whole seconds.
+            _clickActionCooldown -= (int)gameTime.ElapsedGameTime.TotalMilliseconds;
+            _aiBehaviorDuration -= (int)gameTime.ElapsedGameTime.TotalMilliseconds;
         }
 
         private void UpdateScrooge()

@@ -66,16 +66,18 @@ namespace InfinityWarclicker.GamePlay.Managers
         }
         public void Update(GameTime gameTime)
         {
-            _ms += gameTime.ElapsedGameTime.Milliseconds;
+            _ms += (int)gameTime.ElapsedGameTime.TotalMilliseconds;
             // The window closes only after more than 1000 ms, and any overshoot is discarded
             // instead of carried into the next window.
             if(_ms > MsInSec)
             {
                 _ms = 0;
-                // Outside the battlefield the counters are not cleared, so clicks keep building up
-                // until the next battlefield report.
+                // Outside the battlefield the counters are cleared without a report, so the first
+                // battlefield report counts only its own window.
                 if (_currentScene != "Battlefield")
                 {
+                    _clickCountPerSecond[TeamColor.Blue] = 0;
+                    _clickCountPerSecond[TeamColor.Red] = 0;
                     return;
                 }
                 var blueCPS = _clickCountPerSecond[TeamColor.Blue];

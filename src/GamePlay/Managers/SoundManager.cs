@@ -134,11 +134,13 @@ namespace InfinityWarclicker.GamePlay.Managers
 
             if (_sceneNavigator.CurrentScene == "Battlefield")
             {
-                foreach (var ultimateEraser in _eraserUltimates.Values)
+                foreach (var eraserLoop in _eraserUltimates)
                 {
-                    // Eraser loops paused by leaving the battlefield resume here when the
-                    // battlefield is shown again and effects are enabled.
-                    if (ultimateEraser.State == SoundState.Paused && _gameSettings.SoundEffectsEnabled)
+                    var ultimateEraser = eraserLoop.Value;
+                    // Eraser loops paused by leaving the battlefield, or never started because
+                    // effects were off or play failed (Pause leaves a stopped instance stopped),
+                    // resume here while the team has an eraser and effects are enabled.
+                    if (ultimateEraser.State != SoundState.Playing && _gameCore.Teams[eraserLoop.Key].Erasers.Count > 0 && _gameSettings.SoundEffectsEnabled)
                     {
                         try
                         {
@@ -189,15 +191,15 @@ namespace InfinityWarclicker.GamePlay.Managers
                 }
                 catch (InstancePlayLimitException)
                 {
-                    // If play fails, the instance is left paused so the battlefield update can
-                    // retry it.
+                    // If play fails, the battlefield update retries it while the team still has
+                    // an eraser.
                     _eraserUltimates[teamColor].Pause();
                 }
             }
             else
             {
-                // With effects off, the loop is paused rather than stopped so it can resume later
-                // from Update.
+                // With effects off, the loop is paused rather than played; Update starts it once
+                // effects are enabled while the team still has an eraser.
                 _eraserUltimates[teamColor].Pause();
             }
         }

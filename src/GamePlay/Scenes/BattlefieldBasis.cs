@@ -347,7 +347,10 @@ namespace InfinityWarclicker.GamePlay.Scenes
         {
             this._gameCore.BattleTime += gameTime.ElapsedGameTime;
             float deltaTimeInSeconds = (float)gameTime.ElapsedGameTime.TotalSeconds;
-            int deltaTimeInMilliseconds = gameTime.ElapsedGameTime.Milliseconds;
+            // Whole milliseconds of battle time passed in this frame, taken as the difference of
+            // the totals so that a 16.67 ms frame's fraction carries into the next frame and a
+            // frame of a second or more keeps its whole seconds.
+            int deltaTimeInMilliseconds = (int)this._gameCore.BattleTime.TotalMilliseconds - (int)(this._gameCore.BattleTime - gameTime.ElapsedGameTime).TotalMilliseconds;
 
             // Units reach the far line during this pass, so TryTeleportUnit runs here and again in
             // the second pass below, which catches a new frontier unit left after the one ahead of
@@ -369,7 +372,12 @@ namespace InfinityWarclicker.GamePlay.Scenes
                         // only keep their spacing from the unit ahead.
                         if (i == 0) //frontier unit
                         {
-                            this.TryTeleportUnit(team, currentUnit, line);
+                            // A unit that teleports has left the lane, so it neither attacks nor
+                            // moves, which would replace its Teleport state.
+                            if (this.TryTeleportUnit(team, currentUnit, line))
+                            {
+                                continue;
+                            }
                             this.AttackFromFrontier(team, currentUnit, line, enemyTeam);
                             this.MoveFrontierUnit(currentUnit, currentUnit.Speed * deltaTimeInSeconds * team.Direction);
                         }

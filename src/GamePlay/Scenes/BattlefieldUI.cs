@@ -586,9 +586,8 @@ namespace InfinityWarclicker.GamePlay.Scenes
             ChangeButtonsActivity();
             UpdateLabels();
 
-            // ElapsedGameTime.Milliseconds is only the milliseconds part (0..999) of the elapsed
-            // time. A frame of 1.2 s adds 200, not 1200.
-            _gameCore.IncreaseAccumulations(gameTime.ElapsedGameTime.Milliseconds);
+            // The whole elapsed time in milliseconds, so a frame of 1.2 s adds 1200.
+            _gameCore.IncreaseAccumulations((int)gameTime.ElapsedGameTime.TotalMilliseconds);
 
             // Base update runs last, so elements see the captions and button states set in this
             // frame.

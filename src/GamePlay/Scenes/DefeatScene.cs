@@ -141,9 +141,9 @@ namespace InfinityWarclicker.GamePlay.Scenes
 
             if (_totalGlorsVisible < _totalGlorsComputed)
             {
-                // Milliseconds is only the millisecond component of the frame time, so a frame of
-                // one second or longer adds nothing here.
-                _totalGlorsVisible += gameTime.ElapsedGameTime.Milliseconds * _glorsStep;
+                // The whole frame time in milliseconds, so a frame of one second or longer keeps
+                // its whole seconds.
+                _totalGlorsVisible += (float)gameTime.ElapsedGameTime.TotalMilliseconds * _glorsStep;
                 _glorsTotalValue.UpdateCaption(((Int32)_totalGlorsVisible).ToInvariantString(), CurrentScreenHelper);
 
                 // The last frame overshoots, so the caption is snapped to the exact total.

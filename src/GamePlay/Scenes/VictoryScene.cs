@@ -260,9 +260,9 @@ namespace InfinityWarclicker.GamePlay.Scenes
             // its previous caption.
             if (_totalGlorsVisible < _totalGlorsComputed)
             {
-                // The Milliseconds component of ElapsedGameTime is used, which drops any whole
-                // seconds of a very long frame, so the count can run slower after a stall.
-                _totalGlorsVisible += (gameTime.ElapsedGameTime.Milliseconds * _glorsStep);
+                // The whole frame time in milliseconds is used, so a very long frame keeps its
+                // whole seconds and the count does not run slower after a stall.
+                _totalGlorsVisible += ((float)gameTime.ElapsedGameTime.TotalMilliseconds * _glorsStep);
                 _glorsTotalValue.UpdateCaption(((int)_totalGlorsVisible).ToString(), CurrentScreenHelper);
                 // The last step usually overshoots, so the final caption is snapped to the exact
                 // computed total.
