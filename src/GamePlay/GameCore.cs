@@ -12,7 +12,7 @@ namespace InfinityWarclicker.GamePlay
     public class GameCore
     {
         private const int ClickStep = 40;
-        private const int ProgressionRation = 3;
+        private const int ProgressionRatio = 3;
         private const int ThreatLevelBottom = 1;
         private const int ThreatLevelCap = 10;
 
@@ -454,7 +454,7 @@ namespace InfinityWarclicker.GamePlay
             while (clicksCount > 0)
             {
                 clicksCount -= clickStep;
-                clickStep *= ProgressionRation;
+                clickStep *= ProgressionRatio;
 
                 multiplier++;
             }

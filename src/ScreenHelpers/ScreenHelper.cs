@@ -28,15 +28,15 @@ namespace InfinityWarclicker.ScreenHelpers
         /// </summary>
         private const float BaseWidthHeightRatio = BaseIngameScreenWidth / BaseIngameScreenHeight;
 
-        private const float BaseUIWidthDevision = 1 / 1280f;
-        private const float BaseUIHeightDevision = 1 / 640f;
+        private const float BaseUIWidthDivision = 1 / 1280f;
+        private const float BaseUIHeightDivision = 1 / 640f;
 
         /// <summary>
         /// Equals 1/2000, so at width fitting a 2000-pixel-wide window gives an ingame scale of
         /// exactly 1.
         /// </summary>
-        private const float BaseIngameWidthDevision = 5 / 10000f;
-        private const float BaseIngameHeightDevision = 1 / 1000f;
+        private const float BaseIngameWidthDivision = 5 / 10000f;
+        private const float BaseIngameHeightDivision = 1 / 1000f;
         
         /// <summary>
         /// Horizontal and vertical meters differ, so world Y is squashed relative to X for a tilted
@@ -122,12 +122,12 @@ namespace InfinityWarclicker.ScreenHelpers
             _isHorizontalAdjustment = screenWidthHeightRatio < BaseWidthHeightRatio;
 
             _uiScale = _isHorizontalAdjustment
-                ? _gameWindow.ClientBounds.Width * BaseUIWidthDevision
-                : _gameWindow.ClientBounds.Height * BaseUIHeightDevision;
+                ? _gameWindow.ClientBounds.Width * BaseUIWidthDivision
+                : _gameWindow.ClientBounds.Height * BaseUIHeightDivision;
 
             _ingameScale = _isHorizontalAdjustment
-                ? _gameWindow.ClientBounds.Width * BaseIngameWidthDevision
-                : _gameWindow.ClientBounds.Height * BaseIngameHeightDevision;
+                ? _gameWindow.ClientBounds.Width * BaseIngameWidthDivision
+                : _gameWindow.ClientBounds.Height * BaseIngameHeightDivision;
 
             // Centers the scaled virtual area in the window, so the unused margin splits evenly on
             // both sides.
@@ -462,10 +462,10 @@ namespace InfinityWarclicker.ScreenHelpers
                                             , parentScreenRectangle.Height
                                             , verticalAlignment);
 
-            var screenLoation = new Point(x, y);
+            var screenLocation = new Point(x, y);
             var screenSize = new Point(width, height);
 
-            return new Rectangle(screenLoation, screenSize);
+            return new Rectangle(screenLocation, screenSize);
         }
 
         private float GetScreenSize(float baseOffset

@@ -37,13 +37,13 @@ namespace InfinityWarclicker.UI
       Texture2D texture,
       Point baseOffset,
       Point baseSize,
-      ScreenHelpers.Alignment horisontalAlignment,
+      ScreenHelpers.Alignment horizontalAlignment,
       ScreenHelpers.Alignment verticalAlignment) :
       base("UIButton",
             action,
             baseOffset,
             baseSize,
-            horisontalAlignment,
+            horizontalAlignment,
             verticalAlignment)
     {
       if (texture == null)

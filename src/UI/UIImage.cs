@@ -29,8 +29,8 @@ namespace InfinityWarclicker.UI
         /// Size always equals the whole texture, so the image cannot be stretched; a null sprite
         /// throws instead of leaving a zero size.
         /// </summary>
-        public UIImage(Texture2D sprite, Point baseOffset, Alignment horisontalAlignment, Alignment verticalAlignment)
-            : base("UIImage", baseOffset, new Point(), horisontalAlignment, verticalAlignment)
+        public UIImage(Texture2D sprite, Point baseOffset, Alignment horizontalAlignment, Alignment verticalAlignment)
+            : base("UIImage", baseOffset, new Point(), horizontalAlignment, verticalAlignment)
         {
             if (sprite == null) throw new ArgumentNullException("sprite");
 

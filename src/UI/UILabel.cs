@@ -31,8 +31,8 @@ namespace InfinityWarclicker.UI
         /// Size comes from measuring the caption with the font, so spriteFont must not be null; a
         /// null or empty caption is stored as "" and measures as an empty string.
         /// </summary>
-        public UILabel(SpriteFont spriteFont, string caption, Color color, Point baseOffset, Alignment horisontalAlignment, Alignment verticalAlignment)
-            : base("UILabel", baseOffset, spriteFont.MeasureString(!string.IsNullOrEmpty(caption) ? caption : "").ToPoint(), horisontalAlignment, verticalAlignment)
+        public UILabel(SpriteFont spriteFont, string caption, Color color, Point baseOffset, Alignment horizontalAlignment, Alignment verticalAlignment)
+            : base("UILabel", baseOffset, spriteFont.MeasureString(!string.IsNullOrEmpty(caption) ? caption : "").ToPoint(), horizontalAlignment, verticalAlignment)
         {
             _font = spriteFont;
             if (!string.IsNullOrEmpty(caption))

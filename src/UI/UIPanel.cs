@@ -25,8 +25,8 @@ namespace InfinityWarclicker.UI
         /// The sprite may be null; the panel then still keeps its size and position for layout and
         /// can act as a container for other elements.
         /// </summary>
-        public UIPanel(Texture2D sprite, Point baseOffset, Point baseSize, Alignment horisontalAlignment, Alignment verticalAlignment)
-            : base("UIPanel", baseOffset, baseSize, horisontalAlignment, verticalAlignment)
+        public UIPanel(Texture2D sprite, Point baseOffset, Point baseSize, Alignment horizontalAlignment, Alignment verticalAlignment)
+            : base("UIPanel", baseOffset, baseSize, horizontalAlignment, verticalAlignment)
         {
             if (sprite != null)
             {

@@ -53,7 +53,7 @@ namespace InfinityWarclicker.GamePlay.AI
         private int _maxClickDelay;
         private int _minClickDelay;
 
-        private int[,] _clickActionCooldownds;
+        private int[,] _clickActionCooldowns;
         
         private string[] _unitNames;
 
@@ -84,7 +84,7 @@ namespace InfinityWarclicker.GamePlay.AI
 
             // Rows per difficulty: {max, min} delay in ms. Row index is ThreatLevelCurrent - 1, so
             // that value must be in 1..10.
-            _clickActionCooldownds = new int[,]
+            _clickActionCooldowns = new int[,]
             {
                 { 1000, 225},
                 { 500, 200},
@@ -206,8 +206,8 @@ namespace InfinityWarclicker.GamePlay.AI
 
         private void CalculateClickDelay()
         {
-            _maxClickDelay = _clickActionCooldownds[_difficultyLevel, 0];
-            _minClickDelay = _clickActionCooldownds[_difficultyLevel, 1];
+            _maxClickDelay = _clickActionCooldowns[_difficultyLevel, 0];
+            _minClickDelay = _clickActionCooldowns[_difficultyLevel, 1];
 
             // Clamps the table values to 100..1000 ms.
             if (_maxClickDelay > MaxClickDelay)

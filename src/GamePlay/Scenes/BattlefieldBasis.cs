@@ -98,21 +98,21 @@ namespace InfinityWarclicker.GamePlay.Scenes
             // near 0.2.
             this._background = new Decoration(backgroundTexture, this._battlefieldRoot, new Vector2(0f, 0f), new Vector2(backgroundTexture.Width/2f, backgroundTexture.Height/2f), 0.000001f);
 
-            Dictionary<TeamColor, Texture2D> meltterTextures = new Dictionary<TeamColor, Texture2D>();
-            meltterTextures.Add(TeamColor.Blue, content.Load<Texture2D>(@"Sprites\Units\BlueMelter"));
-            meltterTextures.Add(TeamColor.Red, content.Load<Texture2D>(@"Sprites\Units\RedMelter"));
-            Dictionary<TeamColor, Texture2D> devidderTextures = new Dictionary<TeamColor, Texture2D>();
-            devidderTextures.Add(TeamColor.Blue, content.Load<Texture2D>(@"Sprites\Units\BlueDevider"));
-            devidderTextures.Add(TeamColor.Red, content.Load<Texture2D>(@"Sprites\Units\RedDevider"));
+            Dictionary<TeamColor, Texture2D> melterTextures = new Dictionary<TeamColor, Texture2D>();
+            melterTextures.Add(TeamColor.Blue, content.Load<Texture2D>(@"Sprites\Units\BlueMelter"));
+            melterTextures.Add(TeamColor.Red, content.Load<Texture2D>(@"Sprites\Units\RedMelter"));
+            Dictionary<TeamColor, Texture2D> deviderTextures = new Dictionary<TeamColor, Texture2D>();
+            deviderTextures.Add(TeamColor.Blue, content.Load<Texture2D>(@"Sprites\Units\BlueDevider"));
+            deviderTextures.Add(TeamColor.Red, content.Load<Texture2D>(@"Sprites\Units\RedDevider"));
             Dictionary<TeamColor, Texture2D> dissolverTextures = new Dictionary<TeamColor, Texture2D>();
             dissolverTextures.Add(TeamColor.Blue, content.Load<Texture2D>(@"Sprites\Units\BlueDissolver"));
             dissolverTextures.Add(TeamColor.Red, content.Load<Texture2D>(@"Sprites\Units\RedDissolver"));
-            this._unitCreator = new UnitCreator(meltterTextures, devidderTextures, dissolverTextures);
+            this._unitCreator = new UnitCreator(melterTextures, deviderTextures, dissolverTextures);
 
             Texture2D lightningLongTexture = content.Load<Texture2D>(@"Sprites\Attacks\LightningLong");
             Texture2D lightningShortTexture = content.Load<Texture2D>(@"Sprites\Attacks\LightningShort");
-            Texture2D thermiteattackTexture = content.Load<Texture2D>(@"Sprites\Attacks\Thermite");
-            this._attackCreator = new AttackCreator(lightningLongTexture, lightningShortTexture, thermiteattackTexture);
+            Texture2D thermiteTexture = content.Load<Texture2D>(@"Sprites\Attacks\Thermite");
+            this._attackCreator = new AttackCreator(lightningLongTexture, lightningShortTexture, thermiteTexture);
 
             Dictionary<TeamColor, Texture2D> eraserUltimateTextures = new Dictionary<TeamColor, Texture2D>();
             eraserUltimateTextures[TeamColor.Blue] = content.Load<Texture2D>(@"Sprites\Ultimates\BlueEraser");
@@ -407,12 +407,12 @@ namespace InfinityWarclicker.GamePlay.Scenes
             {
                 for (int line = 0; line < 15; ++line)
                 {
-                    // Goes backwards because TryElimenateUnit removes at index i. That way the
+                    // Goes backwards because TryEliminateUnit removes at index i. That way the
                     // units not yet visited keep their indices.
                     for (int i = team.InlineUnits[line].Count - 1; i >= 0; --i)
                     {
                         Unit currentUnit = team.InlineUnits[line][i];
-                        if (this.TryElimenateUnit(team, currentUnit, line, i))
+                        if (this.TryEliminateUnit(team, currentUnit, line, i))
                         {
                             this._teams[team.EnemyColor].IncreaseUnitsEliminated();
                         }
@@ -452,7 +452,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
             return result;
         }
 
-        private bool TryElimenateUnit(Team team, Unit unit, int line, int place)
+        private bool TryEliminateUnit(Team team, Unit unit, int line, int place)
         {
             // The state check keeps a unit already being eliminated from being moved or counted a
             // second time.
@@ -494,7 +494,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 return;
             }
 
-            Unit nearsetUnit = null;
+            Unit nearestUnit = null;
             int nearestLine = -1;
             float distance = attacker.AttackRange;
             float startX = attacker.IngamePosition.X;
@@ -510,21 +510,21 @@ namespace InfinityWarclicker.GamePlay.Scenes
                     // test work for both teams.
                     if (!(posX.CompareTo(startX + attacker.StopAttackRange * attackerTeam.Direction) * attackerTeam.Direction < 0))
                     {
-                        float newDitance = Vector2.Distance(attacker.AttackOrigin.IngamePosition, enemyTeam.InlineUnits[currentLine][0].Chest.IngamePosition);
+                        float newDistance = Vector2.Distance(attacker.AttackOrigin.IngamePosition, enemyTeam.InlineUnits[currentLine][0].Chest.IngamePosition);
                         // Uses <= and moves to higher lanes as it goes, so an equal distance in a
                         // later lane replaces the earlier target. Inactive enemies are never
                         // targeted.
-                        if (newDitance <= distance && !enemyTeam.InlineUnits[currentLine][0].IsInactive)
+                        if (newDistance <= distance && !enemyTeam.InlineUnits[currentLine][0].IsInactive)
                         {
-                            distance = newDitance;
-                            nearsetUnit = enemyTeam.InlineUnits[currentLine][0];
+                            distance = newDistance;
+                            nearestUnit = enemyTeam.InlineUnits[currentLine][0];
                             nearestLine = currentLine;
                         }
                     }
                 }
             }
 
-            if (nearsetUnit == null)
+            if (nearestUnit == null)
             {
                 attacker.StopFight();
                 return;
@@ -538,7 +538,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 attacker.BeginAttack();
                 if (attacker is Melter)
                 {
-                    LightningAttack attack = this._attackCreator.CreateLightning(attacker.AttackOrigin, attacker.Attack, nearsetUnit, nearestLine);
+                    LightningAttack attack = this._attackCreator.CreateLightning(attacker.AttackOrigin, attacker.Attack, nearestUnit, nearestLine);
                     attack.UpdateScreenXYPosition(this._screenHelper);
                     attack.Animator.Start();
                     this._lightningAttacks.Add(attack);
@@ -546,7 +546,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 }
                 else if(attacker is Devider)
                 {
-                    PlasmaxeAttack attack = this._attackCreator.CreatePlasmaxeAttack((Devider)attacker, nearsetUnit, nearestLine);
+                    PlasmaxeAttack attack = this._attackCreator.CreatePlasmaxeAttack((Devider)attacker, nearestUnit, nearestLine);
                     this._plasmaxeAttacks.Add(attack);
                     this._eventSystem.RaiseSoundEffectRequest("PlasmaxeEffect");
                 }
@@ -588,17 +588,17 @@ namespace InfinityWarclicker.GamePlay.Scenes
                         float posX = enemyTeam.InlineUnits[currentLine][i].IngamePosition.X;
                         if (!(posX.CompareTo(startX + attacker.StopAttackRange * attackerTeam.Direction) * attackerTeam.Direction < 0))
                         {
-                            float newDitance = Vector2.Distance(attacker.AttackOrigin.IngamePosition, enemyTeam.InlineUnits[currentLine][i].Chest.IngamePosition);
+                            float newDistance = Vector2.Distance(attacker.AttackOrigin.IngamePosition, enemyTeam.InlineUnits[currentLine][i].Chest.IngamePosition);
                             // Once a lane has a target, the first later enemy beyond AttackRange
                             // ends the scan of that lane. This relies on lane order roughly
                             // following distance.
-                            if (hasTarget && attacker.AttackRange < newDitance)
+                            if (hasTarget && attacker.AttackRange < newDistance)
                             {
                                 break;
                             }
-                            if (newDitance <= distance && !enemyTeam.InlineUnits[currentLine][i].IsInactive)
+                            if (newDistance <= distance && !enemyTeam.InlineUnits[currentLine][i].IsInactive)
                             {
-                                distance = newDitance;
+                                distance = newDistance;
                                 nearestUnit = enemyTeam.InlineUnits[currentLine][i];
                                 hasTarget = true;
                             }
@@ -622,8 +622,8 @@ namespace InfinityWarclicker.GamePlay.Scenes
                     return;
                 }
                 
-                float currDitance = Vector2.Distance(attacker.AttackOrigin.IngamePosition, enemyTeam.InlineUnits[line][0].Chest.IngamePosition);
-                if (attacker.AttackRange <= currDitance)
+                float currentDistance = Vector2.Distance(attacker.AttackOrigin.IngamePosition, enemyTeam.InlineUnits[line][0].Chest.IngamePosition);
+                if (attacker.AttackRange <= currentDistance)
                 {
                     //no targets within range
                     attacker.StopFight();

@@ -140,7 +140,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 texture: content.Load<Texture2D>("Sprites\\UIElements\\Buttons\\MainMenuButton"),
                 baseOffset: new Point(4, 4),
                 baseSize: new Point(64, 64),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.Start));
 
             // Ultimate buttons
@@ -153,7 +153,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 texture: ultimateTexture,
                 baseOffset: new Point(230, 4),
                 baseSize: new Point(64, 64),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
 
             _redUltimateButton = BindActiveElement(RootPanel, new UIButton(
@@ -161,7 +161,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 texture: ultimateTexture,
                 baseOffset: new Point(990, 4),
                 baseSize: new Point(64, 64),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
 
             // Graphonium refineries
@@ -170,7 +170,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 texture: CommonContent.DummyTexture,
                 baseOffset: new Point(208, 441),
                 baseSize: new Point(350, 205),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
 
             // Red's refinery is anchored from the right edge and has its own size. It is disabled
@@ -180,7 +180,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 texture: CommonContent.DummyTexture,
                 baseOffset: new Point(250, 384),
                 baseSize: new Point(256, 256),
-                horisontalAlignment: Alignment.End,
+                horizontalAlignment: Alignment.End,
                 verticalAlignment: Alignment.End));
 
             // Unit refineries
@@ -189,7 +189,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 texture: CommonContent.DummyTexture,
                 baseOffset: new Point(214, 94),
                 baseSize: new Point(212, 320),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
 
             _blueDeviderButton = BindActiveElement(RootPanel, new UIButton(
@@ -197,7 +197,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 texture: CommonContent.DummyTexture,
                 baseOffset: new Point(427, 94),
                 baseSize: new Point(212, 320),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
 
             // Dissolver is the leftmost unit button, at X = 1. The unit accumulation animator is
@@ -208,7 +208,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 texture: CommonContent.DummyTexture,
                 baseOffset: new Point(1, 94),
                 baseSize: new Point(212, 320),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
 
             // Defence buttons
@@ -218,7 +218,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 texture: defenceTexture,
                 baseOffset: new Point(300, 4),
                 baseSize: new Point(96, 96),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
 
             _redDefenceButton = BindActiveElement(RootPanel, new UIButton(
@@ -226,7 +226,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 texture: defenceTexture,
                 baseOffset: new Point(884, 4),
                 baseSize: new Point(96, 96),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
 
             // Attack buttons
@@ -236,7 +236,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 texture: attackTexture,
                 baseOffset: new Point(400, 4),
                 baseSize: new Point(96, 96),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
 
             _redAttackButton = BindActiveElement(RootPanel, new UIButton(
@@ -244,7 +244,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 texture: attackTexture,
                 baseOffset: new Point(784, 4),
                 baseSize: new Point(96, 96),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
 
             _plusGraphoniumTexture = content.Load<Texture2D>("Sprites\\UIElements\\Icons\\PlusGraphonium");
@@ -254,32 +254,32 @@ namespace InfinityWarclicker.GamePlay.Scenes
             _blueUnitButtonsPanel = BindElement(RootPanel, new UIPanel(sprite: null,
                  baseOffset: new Point(1, 94),
                  baseSize: new Point(639, 320),
-                 horisontalAlignment: Alignment.Start,
+                 horizontalAlignment: Alignment.Start,
                  verticalAlignment: Alignment.End));
             // Red's twin panel mirrors the blue one from the right edge. The confirm handlers only
             // ever add icons to the blue panel.
             _redUnitButtonsPanel = BindElement(RootPanel, new UIPanel(sprite: null,
                  baseOffset: new Point(1, 94),
                  baseSize: new Point(639, 320),
-                 horisontalAlignment: Alignment.End,
+                 horizontalAlignment: Alignment.End,
                  verticalAlignment: Alignment.End));
 
             // Monetization icons
             var blueGlorsPanel = BindElement(RootPanel, new UIImage(content.Load<Texture2D>("Sprites\\UIElements\\Icons\\Glor_24"),
                 baseOffset: new Point(0, 6),
-                horisontalAlignment: Alignment.Fill,
+                horizontalAlignment: Alignment.Fill,
                 verticalAlignment: Alignment.Start));
             var blueCPSPanel = BindElement(RootPanel, new UIImage(content.Load<Texture2D>("Sprites\\UIElements\\Icons\\CPS_24"),
                 baseOffset: new Point(0, 36),
-                horisontalAlignment: Alignment.Fill,
+                horizontalAlignment: Alignment.Fill,
                 verticalAlignment: Alignment.Start));
             var blueGraphoniumPanel = BindElement(RootPanel, new UIImage(content.Load<Texture2D>("Sprites\\UIElements\\Icons\\Graphonium_24"),
                 baseOffset: new Point(0, 66),
-                horisontalAlignment: Alignment.Fill,
+                horizontalAlignment: Alignment.Fill,
                 verticalAlignment: Alignment.Start));
             var blueUnitPanel = BindElement(RootPanel, new UIImage(content.Load<Texture2D>("Sprites\\UIElements\\Icons\\Unit_24"),
                 baseOffset: new Point(0, 96),
-                horisontalAlignment: Alignment.Fill,
+                horizontalAlignment: Alignment.Fill,
                 verticalAlignment: Alignment.Start));
 
             // Despite the name, this is white. Every counter and button caption below uses it.
@@ -288,119 +288,119 @@ namespace InfinityWarclicker.GamePlay.Scenes
 
             _blueGlorsLabel = BindElement(blueGlorsPanel, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
                 baseOffset: new Point(45, 0),
-                horisontalAlignment: Alignment.End,
+                horizontalAlignment: Alignment.End,
                 verticalAlignment: Alignment.Fill));
             // Red counters are children of the same centred icon strip as blue, aligned to its
             // opposite end. The shared 45 offset gives the two sides symmetric spacing around each
             // icon.
             _redGlorsLabel = BindElement(blueGlorsPanel, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
                 baseOffset: new Point(45, 0),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.Fill));
 
             _blueCPSLabel = BindElement(blueCPSPanel, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
                 baseOffset: new Point(45, 0),
-                horisontalAlignment: Alignment.End,
+                horizontalAlignment: Alignment.End,
                 verticalAlignment: Alignment.Fill));
             _redCPSLabel = BindElement(blueCPSPanel, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
                 baseOffset: new Point(45, 0),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.Fill));
 
             _blueGraphoniumCountLabel = BindElement(blueGraphoniumPanel, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
                 baseOffset: new Point(45, 0),
-                horisontalAlignment: Alignment.End,
+                horizontalAlignment: Alignment.End,
                 verticalAlignment: Alignment.Fill));
             _redGraphoniumCountLabel = BindElement(blueGraphoniumPanel, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
                 baseOffset: new Point(45, 0),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.Fill));
 
             _blueUnitCountLabel = BindElement(blueUnitPanel, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
                 baseOffset: new Point(45, 0),
-                horisontalAlignment: Alignment.End,
+                horizontalAlignment: Alignment.End,
                 verticalAlignment: Alignment.Fill));
             _redUnitCountLabel = BindElement(blueUnitPanel, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
                 baseOffset: new Point(45, 0),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.Fill));
 
             // Defence buttons text inside
             _blueDefenceLevelLabel = BindElement(_blueDefenceButton, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
                 baseOffset: new Point(12, 8),
-                horisontalAlignment: Alignment.End,
+                horizontalAlignment: Alignment.End,
                 verticalAlignment: Alignment.End));
             _blueDefenceCostLabel = BindElement(_blueDefenceButton, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
                 baseOffset: new Point(12, 8),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
             _blueDefenceCooldownLabel = BindElement(_blueDefenceButton, new UILabel(CommonContent.MediumFont, String.Empty, gold,
                 baseOffset: new Point(5, 0),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.Start));
 
             _redDefenceLevelLabel = BindElement(_redDefenceButton, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
                 baseOffset: new Point(12, 8),
-                horisontalAlignment: Alignment.End,
+                horizontalAlignment: Alignment.End,
                 verticalAlignment: Alignment.End));
             _redDefenceCostLabel = BindElement(_redDefenceButton, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
                 baseOffset: new Point(12, 8),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
             _redDefenceCooldownLabel = BindElement(_redDefenceButton, new UILabel(CommonContent.MediumFont, String.Empty, gold,
                 baseOffset: new Point(5, 0),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.Start));
 
             // Attack buttons text inside
             _blueAttackLevelLabel = BindElement(_blueAttackButton, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
                 baseOffset: new Point(12, 8),
-                horisontalAlignment: Alignment.End,
+                horizontalAlignment: Alignment.End,
                 verticalAlignment: Alignment.End));
             _blueAttackCostLabel = BindElement(_blueAttackButton, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
                 baseOffset: new Point(12, 8),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
             _blueAttackCooldownLabel = BindElement(_blueAttackButton, new UILabel(CommonContent.MediumFont, String.Empty, gold,
                 baseOffset: new Point(5, 0),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.Start));
 
             _redAttackLevelLabel = BindElement(_redAttackButton, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
                 baseOffset: new Point(12, 8),
-                horisontalAlignment: Alignment.End,
+                horizontalAlignment: Alignment.End,
                 verticalAlignment: Alignment.End));
             _redAttackCostLabel = BindElement(_redAttackButton, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
                 baseOffset: new Point(12, 8),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
             _redAttackCooldownLabel = BindElement(_redAttackButton, new UILabel(CommonContent.MediumFont, String.Empty, gold,
                 baseOffset: new Point(5, 0),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.Start));
 
             // Ultimate buttons text inside
             _blueUltimateCapacityLabel = BindElement(_blueUltimateButton, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
                 baseOffset: new Point(5, 0),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
             _blueUltimateCooldownLabel = BindElement(_blueUltimateButton, new UILabel(CommonContent.MediumFont, String.Empty, gold,
                 baseOffset: new Point(5, 0),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.Start));
             _redUltimateCapacityLabel = BindElement(_redUltimateButton, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
                 baseOffset: new Point(5, 0),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
             _redUltimateCooldownLabel = BindElement(_redUltimateButton, new UILabel(CommonContent.MediumFont, String.Empty, gold,
                 baseOffset: new Point(5, 0),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.Start));
 
             // Current battle time
             _battleTime = BindElement(RootPanel, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
                 baseOffset: new Point(10, 10),
-                horisontalAlignment: Alignment.End,
+                horizontalAlignment: Alignment.End,
                 verticalAlignment: Alignment.Start));
 
             // Accumulation animators
@@ -426,18 +426,18 @@ namespace InfinityWarclicker.GamePlay.Scenes
             // layers set elsewhere, not from this bind order.
             BindElement(RootPanel, new UIImage(backstageSideTexture,
                 baseOffset: new Point(-150, 0),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
             BindElement(RootPanel, new UIImage(backstageSideTexture,
                 baseOffset: new Point(-150, 0),
-                horisontalAlignment: Alignment.End,
+                horizontalAlignment: Alignment.End,
                 verticalAlignment: Alignment.End));
 
             // Top
             var backstageTopTexture = content.Load<Texture2D>("Sprites\\Backgrounds\\BackstageTop");
             BindElement(RootPanel, new UIImage(backstageTopTexture,
                 baseOffset: new Point(0, -390),
-                horisontalAlignment: Alignment.Fill,
+                horizontalAlignment: Alignment.Fill,
                 verticalAlignment: Alignment.Start));
 
             #region Disable Manual Changes
@@ -526,7 +526,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
             int offsetY = _random.Next(32, parent.BaseSize.Y - 32);
             var newIcon = BindElement(parent, new UIImage(_plusGraphoniumTexture,
                 baseOffset: new Point(offsetX, offsetY),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.Start));
 
             // The tiny Y-based term gives icons at different heights distinct layers, so
@@ -539,7 +539,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
             {
                 BindElement(newIcon, new UILabel(CommonContent.MediumFont, "x" + graphoniumAmount.ToString(System.Globalization.CultureInfo.InvariantCulture), _plusIconColor,
                     baseOffset: new Point(32, 0),
-                    horisontalAlignment: Alignment.Start,
+                    horizontalAlignment: Alignment.Start,
                     verticalAlignment: Alignment.Fill)).Layer = newIcon.Layer;
             }
 
@@ -558,7 +558,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
             int offsetY = _random.Next(16, parent.BaseSize.Y - 48);
             var newIcon = BindElement(parent, new UIImage(_plusUnitTexture,
                 baseOffset: new Point(offsetX, offsetY),
-                horisontalAlignment: Alignment.Start,
+                horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.Start));
 
             newIcon.Layer = 0.8f + 0.0000001f * offsetY;
@@ -567,7 +567,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
             {
                 BindElement(newIcon, new UILabel(CommonContent.MediumFont, "x" + unitAmount.ToString(System.Globalization.CultureInfo.InvariantCulture), _plusIconColor,
                     baseOffset: new Point(32, 0),
-                    horisontalAlignment: Alignment.Start,
+                    horizontalAlignment: Alignment.Start,
                     verticalAlignment: Alignment.Fill)).Layer = newIcon.Layer;
             }
 
