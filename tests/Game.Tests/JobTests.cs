@@ -443,7 +443,7 @@ namespace InfinityWarclicker.Tests
         public void MusicPlaysAndEffectsFollowTheSettings()
         {
             SoundManager sound = _host.Resolve<SoundManager>();
-            var eraserLoops = GameHost.Private<Dictionary<TeamColor, SoundEffectInstance>>(sound, "_eraserUltimates");
+            var eraserLoops = GameHost.Private<Dictionary<TeamColor, SoundEffectInstance>>(sound, "_eraserLoops");
             _host.Frames(2);
             Assert.Equal(MediaState.Playing, MediaPlayer.State);
 

@@ -107,7 +107,7 @@ namespace InfinityWarclicker.GamePlay.AI
             _attackPowerUpAction = _eventSystem.RaiseIncreaseAttackRequested;
             _eraserUltimateAction = _eventSystem.RaiseUltimateRequested;
 
-            _difficultyLevel = Rage;
+            _difficultyLevel = 0;
 
             _aiUpdates = new Action[3];
             _aiUpdates[Rage] = UpdateRage;

@@ -32,8 +32,8 @@ namespace InfinityWarclicker.GamePlay.Managers
         private Song[] _backgroundMusic;
         private int _currentSoundtrackIndex;
         private Dictionary<string, Action> _soundPlays;
-        private Dictionary<TeamColor, SoundEffectInstance> _eraserUltimates;
-        private Dictionary<string, TimeSpan> _effectOrigins;
+        private Dictionary<TeamColor, SoundEffectInstance> _eraserLoops;
+        private Dictionary<string, TimeSpan> _effectLastPlayTimes;
         private GameTime _currentGameTime;
 
         public SoundManager(
@@ -49,7 +49,7 @@ namespace InfinityWarclicker.GamePlay.Managers
             // The music list holds a single song, so advancing the track always wraps to index 0.
             _backgroundMusic = new Song[1];
             _soundPlays = new Dictionary<string, Action>();
-            _eraserUltimates = new Dictionary<TeamColor, SoundEffectInstance>();
+            _eraserLoops = new Dictionary<TeamColor, SoundEffectInstance>();
 
             _eventSystem.SoundEffectRequested += EventSystem_SoundEffectRequested;
             _eventSystem.EraserStarted += EventSystem_EraserStarted;
@@ -91,19 +91,19 @@ namespace InfinityWarclicker.GamePlay.Managers
             // Last play time per effect, seeded with a zero timestamp for every registered name;
             // PlayEffect indexes it directly, so every effect added to _soundPlays needs an entry
             // here.
-            _effectOrigins = new Dictionary<string, TimeSpan>();
+            _effectLastPlayTimes = new Dictionary<string, TimeSpan>();
             foreach (var soundPlayKey in _soundPlays.Keys)
             {
-                _effectOrigins.Add(soundPlayKey, default);
+                _effectLastPlayTimes.Add(soundPlayKey, default);
             }
 
             var eraserSoundEffect = content.Load<SoundEffect>("Sounds/Eraser");
-            _eraserUltimates[TeamColor.Blue] = eraserSoundEffect.CreateInstance();
-            _eraserUltimates[TeamColor.Blue].IsLooped = true;
-            _eraserUltimates[TeamColor.Blue].Volume = 0.5f;
-            _eraserUltimates[TeamColor.Red] = eraserSoundEffect.CreateInstance();
-            _eraserUltimates[TeamColor.Red].IsLooped = true;
-            _eraserUltimates[TeamColor.Red].Volume = 0.5f;
+            _eraserLoops[TeamColor.Blue] = eraserSoundEffect.CreateInstance();
+            _eraserLoops[TeamColor.Blue].IsLooped = true;
+            _eraserLoops[TeamColor.Blue].Volume = 0.5f;
+            _eraserLoops[TeamColor.Red] = eraserSoundEffect.CreateInstance();
+            _eraserLoops[TeamColor.Red].IsLooped = true;
+            _eraserLoops[TeamColor.Red].Volume = 0.5f;
 
             // Settings must be loaded here before the first Update, which reads them without a
             // null check.
@@ -134,7 +134,7 @@ namespace InfinityWarclicker.GamePlay.Managers
 
             if (_sceneNavigator.CurrentScene == "Battlefield")
             {
-                foreach (var eraserLoop in _eraserUltimates)
+                foreach (var eraserLoop in _eraserLoops)
                 {
                     var ultimateEraser = eraserLoop.Value;
                     // Eraser loops paused by leaving the battlefield, or never started because
@@ -160,7 +160,7 @@ namespace InfinityWarclicker.GamePlay.Managers
             // to the battlefield.
             if (sceneName != "Battlefield")
             {
-                foreach (var ultimateEraser in _eraserUltimates.Values)
+                foreach (var ultimateEraser in _eraserLoops.Values)
                 {
                     if (ultimateEraser.State == SoundState.Playing)
                     {
@@ -187,20 +187,20 @@ namespace InfinityWarclicker.GamePlay.Managers
             {
                 try
                 {
-                    _eraserUltimates[teamColor].Play();
+                    _eraserLoops[teamColor].Play();
                 }
                 catch (InstancePlayLimitException)
                 {
                     // If play fails, the battlefield update retries it while the team still has
                     // an eraser.
-                    _eraserUltimates[teamColor].Pause();
+                    _eraserLoops[teamColor].Pause();
                 }
             }
             else
             {
                 // With effects off, the loop is paused rather than played; Update starts it once
                 // effects are enabled while the team still has an eraser.
-                _eraserUltimates[teamColor].Pause();
+                _eraserLoops[teamColor].Pause();
             }
         }
         private void EventSystem_EraserFinished(TeamColor teamColor)
@@ -209,7 +209,7 @@ namespace InfinityWarclicker.GamePlay.Managers
             // covers all of that team's erasers.
             if(_gameCore.Teams[teamColor].Erasers.Count == 0)
             {
-                _eraserUltimates[teamColor].Stop();
+                _eraserLoops[teamColor].Stop();
             }
         }
         private void EventSystem_GameSettingsChanged(GameSettings gameSettings)
@@ -245,9 +245,9 @@ namespace InfinityWarclicker.GamePlay.Managers
             // Each effect plays at most once per game frame, so several requests for the same
             // effect in one update make one sound. _currentGameTime is only set by Update, so an
             // effect requested before the first Update would fail here.
-            if (_effectOrigins[effectName] != _currentGameTime.TotalGameTime)
+            if (_effectLastPlayTimes[effectName] != _currentGameTime.TotalGameTime)
             {
-                _effectOrigins[effectName] = _currentGameTime.TotalGameTime;
+                _effectLastPlayTimes[effectName] = _currentGameTime.TotalGameTime;
                 try
                 {
                     soundEffect.Play(volume, pitch, pan);

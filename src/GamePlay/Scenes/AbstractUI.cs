@@ -260,11 +260,11 @@ namespace InfinityWarclicker.GamePlay.Scenes
 
             // True only on the frame the pointer goes from up to down, so a held press fires its
             // action once.
-            bool pointerReleasedFlag = !_pointerState.IsPressed && newPointerState.IsPressed;
+            bool pointerJustPressed = !_pointerState.IsPressed && newPointerState.IsPressed;
 
             _pointerState = newPointerState;
 
-            if (pointerReleasedFlag)
+            if (pointerJustPressed)
             {
                 // Elements are tested in the order they were bound, and only the first enabled one
                 // under the pointer acts, so an earlier overlapping element takes the tap.

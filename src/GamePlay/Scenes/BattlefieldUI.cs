@@ -88,7 +88,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
         private UILabel _redGraphoniumCountLabel;
         private UILabel _blueUnitCountLabel;
         private UILabel _redUnitCountLabel;
-        private UILabel _battleTime;
+        private UILabel _battleTimeLabel;
 
         private UIAnimator _blueGraphoniumAccumulation;
         private UIAnimator _blueUnitAccumulation;
@@ -282,55 +282,55 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 horizontalAlignment: Alignment.Fill,
                 verticalAlignment: Alignment.Start));
 
-            // Despite the name, this is white. Every counter and button caption below uses it.
-            var blackColor = Color.White;
+            // Counters and button captions are white, cooldowns gold.
+            var white = Color.White;
             var gold = Color.Gold;
 
-            _blueGlorsLabel = BindElement(blueGlorsPanel, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
+            _blueGlorsLabel = BindElement(blueGlorsPanel, new UILabel(CommonContent.MediumFont, String.Empty, white,
                 baseOffset: new Point(45, 0),
                 horizontalAlignment: Alignment.End,
                 verticalAlignment: Alignment.Fill));
             // Red counters are children of the same centred icon strip as blue, aligned to its
             // opposite end. The shared 45 offset gives the two sides symmetric spacing around each
             // icon.
-            _redGlorsLabel = BindElement(blueGlorsPanel, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
+            _redGlorsLabel = BindElement(blueGlorsPanel, new UILabel(CommonContent.MediumFont, String.Empty, white,
                 baseOffset: new Point(45, 0),
                 horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.Fill));
 
-            _blueCPSLabel = BindElement(blueCPSPanel, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
+            _blueCPSLabel = BindElement(blueCPSPanel, new UILabel(CommonContent.MediumFont, String.Empty, white,
                 baseOffset: new Point(45, 0),
                 horizontalAlignment: Alignment.End,
                 verticalAlignment: Alignment.Fill));
-            _redCPSLabel = BindElement(blueCPSPanel, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
+            _redCPSLabel = BindElement(blueCPSPanel, new UILabel(CommonContent.MediumFont, String.Empty, white,
                 baseOffset: new Point(45, 0),
                 horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.Fill));
 
-            _blueGraphoniumCountLabel = BindElement(blueGraphoniumPanel, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
+            _blueGraphoniumCountLabel = BindElement(blueGraphoniumPanel, new UILabel(CommonContent.MediumFont, String.Empty, white,
                 baseOffset: new Point(45, 0),
                 horizontalAlignment: Alignment.End,
                 verticalAlignment: Alignment.Fill));
-            _redGraphoniumCountLabel = BindElement(blueGraphoniumPanel, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
+            _redGraphoniumCountLabel = BindElement(blueGraphoniumPanel, new UILabel(CommonContent.MediumFont, String.Empty, white,
                 baseOffset: new Point(45, 0),
                 horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.Fill));
 
-            _blueUnitCountLabel = BindElement(blueUnitPanel, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
+            _blueUnitCountLabel = BindElement(blueUnitPanel, new UILabel(CommonContent.MediumFont, String.Empty, white,
                 baseOffset: new Point(45, 0),
                 horizontalAlignment: Alignment.End,
                 verticalAlignment: Alignment.Fill));
-            _redUnitCountLabel = BindElement(blueUnitPanel, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
+            _redUnitCountLabel = BindElement(blueUnitPanel, new UILabel(CommonContent.MediumFont, String.Empty, white,
                 baseOffset: new Point(45, 0),
                 horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.Fill));
 
             // Defence buttons text inside
-            _blueDefenceLevelLabel = BindElement(_blueDefenceButton, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
+            _blueDefenceLevelLabel = BindElement(_blueDefenceButton, new UILabel(CommonContent.MediumFont, String.Empty, white,
                 baseOffset: new Point(12, 8),
                 horizontalAlignment: Alignment.End,
                 verticalAlignment: Alignment.End));
-            _blueDefenceCostLabel = BindElement(_blueDefenceButton, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
+            _blueDefenceCostLabel = BindElement(_blueDefenceButton, new UILabel(CommonContent.MediumFont, String.Empty, white,
                 baseOffset: new Point(12, 8),
                 horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
@@ -339,11 +339,11 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.Start));
 
-            _redDefenceLevelLabel = BindElement(_redDefenceButton, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
+            _redDefenceLevelLabel = BindElement(_redDefenceButton, new UILabel(CommonContent.MediumFont, String.Empty, white,
                 baseOffset: new Point(12, 8),
                 horizontalAlignment: Alignment.End,
                 verticalAlignment: Alignment.End));
-            _redDefenceCostLabel = BindElement(_redDefenceButton, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
+            _redDefenceCostLabel = BindElement(_redDefenceButton, new UILabel(CommonContent.MediumFont, String.Empty, white,
                 baseOffset: new Point(12, 8),
                 horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
@@ -353,11 +353,11 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 verticalAlignment: Alignment.Start));
 
             // Attack buttons text inside
-            _blueAttackLevelLabel = BindElement(_blueAttackButton, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
+            _blueAttackLevelLabel = BindElement(_blueAttackButton, new UILabel(CommonContent.MediumFont, String.Empty, white,
                 baseOffset: new Point(12, 8),
                 horizontalAlignment: Alignment.End,
                 verticalAlignment: Alignment.End));
-            _blueAttackCostLabel = BindElement(_blueAttackButton, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
+            _blueAttackCostLabel = BindElement(_blueAttackButton, new UILabel(CommonContent.MediumFont, String.Empty, white,
                 baseOffset: new Point(12, 8),
                 horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
@@ -366,11 +366,11 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.Start));
 
-            _redAttackLevelLabel = BindElement(_redAttackButton, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
+            _redAttackLevelLabel = BindElement(_redAttackButton, new UILabel(CommonContent.MediumFont, String.Empty, white,
                 baseOffset: new Point(12, 8),
                 horizontalAlignment: Alignment.End,
                 verticalAlignment: Alignment.End));
-            _redAttackCostLabel = BindElement(_redAttackButton, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
+            _redAttackCostLabel = BindElement(_redAttackButton, new UILabel(CommonContent.MediumFont, String.Empty, white,
                 baseOffset: new Point(12, 8),
                 horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
@@ -380,7 +380,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 verticalAlignment: Alignment.Start));
 
             // Ultimate buttons text inside
-            _blueUltimateCapacityLabel = BindElement(_blueUltimateButton, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
+            _blueUltimateCapacityLabel = BindElement(_blueUltimateButton, new UILabel(CommonContent.MediumFont, String.Empty, white,
                 baseOffset: new Point(5, 0),
                 horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
@@ -388,7 +388,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 baseOffset: new Point(5, 0),
                 horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.Start));
-            _redUltimateCapacityLabel = BindElement(_redUltimateButton, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
+            _redUltimateCapacityLabel = BindElement(_redUltimateButton, new UILabel(CommonContent.MediumFont, String.Empty, white,
                 baseOffset: new Point(5, 0),
                 horizontalAlignment: Alignment.Start,
                 verticalAlignment: Alignment.End));
@@ -398,7 +398,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 verticalAlignment: Alignment.Start));
 
             // Current battle time
-            _battleTime = BindElement(RootPanel, new UILabel(CommonContent.MediumFont, String.Empty, blackColor,
+            _battleTimeLabel = BindElement(RootPanel, new UILabel(CommonContent.MediumFont, String.Empty, white,
                 baseOffset: new Point(10, 10),
                 horizontalAlignment: Alignment.End,
                 verticalAlignment: Alignment.Start));
@@ -759,7 +759,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
             }
 
             // The "hh" format wraps after 24 hours and drops whole days from the display.
-            _battleTime.UpdateCaption(_gameCore.BattleTime.ToString(@"hh\:mm\:ss"), CurrentScreenHelper);
+            _battleTimeLabel.UpdateCaption(_gameCore.BattleTime.ToString(@"hh\:mm\:ss"), CurrentScreenHelper);
         }
         #endregion
     }

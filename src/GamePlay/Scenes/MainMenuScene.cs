@@ -141,8 +141,8 @@ namespace InfinityWarclicker.GamePlay.Scenes
             _unitsEliminatedValue.UpdateCaption(_gameCore.CurrentPlayerData.UnitsEliminatedTotal.ToString(CultureInfo.InvariantCulture), CurrentScreenHelper);
             // Custom format "ddd\.hh\:mm\:ss" pads days to at least three digits and escapes the
             // separators, so 90061 seconds of play shows as "001.01:01:01" in any culture.
-            string timeSpan = new TimeSpan(_gameCore.CurrentPlayerData.TicksTotal).ToString("ddd\\.hh\\:mm\\:ss", CultureInfo.InvariantCulture);
-            _elapsedTimeValue.UpdateCaption(timeSpan, CurrentScreenHelper);
+            string elapsedTime = new TimeSpan(_gameCore.CurrentPlayerData.TicksTotal).ToString("ddd\\.hh\\:mm\\:ss", CultureInfo.InvariantCulture);
+            _elapsedTimeValue.UpdateCaption(elapsedTime, CurrentScreenHelper);
             // Increase is allowed only while the current level is strictly below ThreatLevelMax;
             // at the maximum the button is disabled.
             if(_gameCore.CurrentPlayerData.ThreatLevelCurrent < _gameCore.CurrentPlayerData.ThreatLevelMax)

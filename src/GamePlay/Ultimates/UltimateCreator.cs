@@ -22,7 +22,7 @@ namespace InfinityWarclicker.GamePlay.Ultimates
             int line = -1;
             // Starting at zero means empty lanes are never chosen, so null is returned when every
             // free lane is empty or all lanes are taken.
-            int minimumLineLength = 0;
+            int longestLineLength = 0;
 
             for (int l = 0; l < 15; l++)
             {
@@ -31,9 +31,9 @@ namespace InfinityWarclicker.GamePlay.Ultimates
                     continue;
                 }
 
-                if (targetTeam.InlineUnits[l].Count > minimumLineLength)
+                if (targetTeam.InlineUnits[l].Count > longestLineLength)
                 {
-                    minimumLineLength = targetTeam.InlineUnits[l].Count;
+                    longestLineLength = targetTeam.InlineUnits[l].Count;
                     line = l;
                 }
             }
