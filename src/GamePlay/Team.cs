@@ -252,7 +252,7 @@ namespace InfinityWarclicker.GamePlay
 
             _erasers = new Dictionary<int, EraserUltimate>();
             _eraserCharges = 0;
-            _eraserCooldown = BonusDuration;
+            _eraserCooldown = EraserUltimate.ChargeDuration;
 
             _refineryProtection = RefineryProtectionBase;
 
@@ -400,8 +400,8 @@ namespace InfinityWarclicker.GamePlay
         /// </summary>
         public void ChargeUltimates(int deltaMilliseconds)
         {
-            if (15 <= _eraserCharges
-                || 15 <= _erasers.Count)
+            if (GameCore.WarLinesCount <= _eraserCharges
+                || GameCore.WarLinesCount <= _erasers.Count)
             {
                 return;
             }
@@ -410,12 +410,12 @@ namespace InfinityWarclicker.GamePlay
 
             if (_eraserCooldown <= 0)
             {
-                if (_eraserCharges < 15)
+                if (_eraserCharges < GameCore.WarLinesCount)
                 {
                     _eraserCharges++;
                 }
 
-                _eraserCooldown = BonusDuration;
+                _eraserCooldown = EraserUltimate.ChargeDuration;
             }
         }
 
@@ -459,7 +459,7 @@ namespace InfinityWarclicker.GamePlay
             }
 
             _eraserCharges = 0;
-            _eraserCooldown = BonusDuration;
+            _eraserCooldown = EraserUltimate.ChargeDuration;
         }
     }
 }

@@ -188,7 +188,7 @@ namespace InfinityWarclicker.GamePlay.AI
         {
             // The eraser count is capped at 15, and charges are only spent when the player's units
             // in line reach the refinery protection value.
-            if (_aiTeam.EraserCharges > 0 && _aiTeam.Erasers.Count < 15)
+            if (_aiTeam.EraserCharges > 0 && _aiTeam.Erasers.Count < GameCore.WarLinesCount)
             {
                 var playerUnitsTotal = _playerTeam.InlineUnits.Sum(x => x.Count);
 
@@ -196,7 +196,7 @@ namespace InfinityWarclicker.GamePlay.AI
                 {
                     // Each call must consume a charge or add an eraser, otherwise this loop does
                     // not end.
-                    while (_aiTeam.EraserCharges > 0 && _aiTeam.Erasers.Count < 15)
+                    while (_aiTeam.EraserCharges > 0 && _aiTeam.Erasers.Count < GameCore.WarLinesCount)
                     {
                         _eraserUltimateAction(_aiTeam.OwnColor);
                     }

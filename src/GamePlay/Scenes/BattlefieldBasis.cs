@@ -61,9 +61,9 @@ namespace InfinityWarclicker.GamePlay.Scenes
             this._sceneNavigator = sceneNavigator;
 
             // Lane Y values start at -4 and are 1.1 apart: lane 0 sits at -4 and lane 14 at -4 +
-            // 1.1*14 = 11.4. Lane count 15 is repeated as a literal in every loop below.
-            this._ingameLineYPositions = new float[15];
-            for (int i = 0; i < 15; ++i)
+            // 1.1*14 = 11.4.
+            this._ingameLineYPositions = new float[GameCore.WarLinesCount];
+            for (int i = 0; i < GameCore.WarLinesCount; ++i)
             {
                 this._ingameLineYPositions[i] = TopLaneOffset + DistanceBetweenLanes * i;
             }
@@ -207,7 +207,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
             // here changes the team's state directly.
             List<int> createLines = team.FreeCreatingLines;
             var availableCreatingLines = new HashSet<int>();
-            for (int line = 0; line < 15; ++line)
+            for (int line = 0; line < GameCore.WarLinesCount; ++line)
             {
                 if (team.InlineUnits[line].Count > 0)
                 {
@@ -231,7 +231,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
             // has run out. Carried-over lanes are not checked again for spacing.
             if (team.FreeCreatingLines.Count == 0)
             {
-                for (int line = 0; line < 15; ++line)
+                for (int line = 0; line < GameCore.WarLinesCount; ++line)
                 {
                     if (availableCreatingLines.Contains(line))
                     {
@@ -359,7 +359,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
             {
                 Team enemyTeam = this._teams[team.EnemyColor];
                 team.SpendBonusesTime(deltaTimeInMilliseconds);
-                for (int line = 0; line < 15; ++line)
+                for (int line = 0; line < GameCore.WarLinesCount; ++line)
                 {
                     // The count is read again on every step because TryTeleportUnit can remove
                     // index 0 during the loop. When that happens the next unit shifts into slot 0
@@ -405,7 +405,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
 
             foreach (Team team in this._teams.Values)
             {
-                for (int line = 0; line < 15; ++line)
+                for (int line = 0; line < GameCore.WarLinesCount; ++line)
                 {
                     // Goes backwards because TryEliminateUnit removes at index i. That way the
                     // units not yet visited keep their indices.
@@ -502,7 +502,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
             // lanes. Lanes outside 0..14 are skipped.
             for (int currentLine = line - attacker.AttackSpread; currentLine <= line + attacker.AttackSpread; ++currentLine)
             {
-                if (0 <= currentLine && currentLine < 15 && enemyTeam.InlineUnits[currentLine].Count > 0)
+                if (0 <= currentLine && currentLine < GameCore.WarLinesCount && enemyTeam.InlineUnits[currentLine].Count > 0)
                 {
                     float posX = enemyTeam.InlineUnits[currentLine][0].IngamePosition.X;
                     // Skips enemies that are behind the attacker's StopAttackRange mark, measured
@@ -580,7 +580,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
 
             for (int currentLine = line - attacker.AttackSpread; currentLine <= line + attacker.AttackSpread; ++currentLine)
             {
-                if (0 <= currentLine && currentLine < 15)
+                if (0 <= currentLine && currentLine < GameCore.WarLinesCount)
                 {
                     bool hasTarget = false;
                     for (int i = 0; i < enemyTeam.InlineUnits[currentLine].Count; i++)
@@ -712,7 +712,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
             {
                 Unit nextUnit = teamline[targetPlace + 1];
                 // The chain breaks when the next unit is more than 4 units away along X.
-                if (Math.Abs(target.IngamePosition.X - nextUnit.IngamePosition.X) > 4f)
+                if (Math.Abs(target.IngamePosition.X - nextUnit.IngamePosition.X) > LightningAttack.ChainRange)
                 {
                     return;
                 }
@@ -749,22 +749,22 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 Team team = this._teams[attack.EnemyColor];
                 // The blast reaches the attack lane and one lane on each side, within radius 2 of
                 // the blast point.
-                for (int currentLine = attack.AttackLine - 1; currentLine <= attack.AttackLine + 1; ++currentLine)
+                for (int currentLine = attack.AttackLine - ThermiteAttack.BlowLinesSpread; currentLine <= attack.AttackLine + ThermiteAttack.BlowLinesSpread; ++currentLine)
                 {
-                    if (0 <= currentLine && currentLine < 15)
+                    if (0 <= currentLine && currentLine < GameCore.WarLinesCount)
                     {
                         bool hasTarget = false;
                         for (int i = 0; i < team.InlineUnits[currentLine].Count; ++i)
                         {
                             float distance = Vector2.Distance(attack.IngamePosition, team.InlineUnits[currentLine][i].IngamePosition);
-                            if(distance <= 2f)
+                            if(distance <= ThermiteAttack.BlowRadius)
                             {
                                 targets.Add(team.InlineUnits[currentLine][i]);
                                 hasTarget = true;
                             }
                             // After the first hit in a lane, a later unit at 2 or more ends that
                             // lane's scan. A unit at exactly 2 is added and then ends the scan.
-                            if(hasTarget && 2f <= distance)
+                            if(hasTarget && ThermiteAttack.BlowRadius <= distance)
                             {
                                 break;
                             }
@@ -810,7 +810,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
         {
             foreach (Team team in this._teams.Values)
             {
-                for(int line = 0; line < 15; ++line)
+                for(int line = 0; line < GameCore.WarLinesCount; ++line)
                 {
                     for (int place = 0; place < team.InlineUnits[line].Count; ++place)
                     {
@@ -853,7 +853,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
         {
             foreach (Team team in this._teams.Values)
             {
-                for (int line = 0; line < 15; ++line)
+                for (int line = 0; line < GameCore.WarLinesCount; ++line)
                 {
                     for (int i = team.EliminatingUnits[line].Count - 1; i >= 0; --i)
                     {

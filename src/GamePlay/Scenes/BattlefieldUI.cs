@@ -630,7 +630,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
             // The ultimate is offered only if some slot 0..14 has red units queued and no blue
             // eraser already placed there. It also needs at least one charge and fewer than 15
             // erasers in total.
-            for (int i = 0; i < 15; ++i)
+            for (int i = 0; i < GameCore.WarLinesCount; ++i)
             {
                 if ((_teams[TeamColor.Blue].Erasers.ContainsKey(i) is false)
                     && (_teams[TeamColor.Red].InlineUnits[i].Count > 0))
@@ -640,7 +640,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
             }
             plusUltimateAvailable = plusUltimateAvailable
                 && (_teams[TeamColor.Blue].EraserCharges > 0)
-                && (_teams[TeamColor.Blue].Erasers.Count < 15);
+                && (_teams[TeamColor.Blue].Erasers.Count < GameCore.WarLinesCount);
 
             if (plusUltimateAvailable is false)
             {
@@ -739,7 +739,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
             _blueUltimateCapacityLabel.UpdateCaption(blueTeam.EraserCharges.ToInvariantString(), CurrentScreenHelper);
             // At 15 charges or 15 placed erasers no further cooldown matters, so infinity replaces
             // the countdown.
-            if (blueTeam.EraserCharges >= 15 || blueTeam.Erasers.Count >= 15)
+            if (blueTeam.EraserCharges >= GameCore.WarLinesCount || blueTeam.Erasers.Count >= GameCore.WarLinesCount)
             {
                 _blueUltimateCooldownLabel.UpdateCaption(CurrentLocalizer.GetString("SymbolInfinity"), CurrentScreenHelper);
             }
@@ -749,7 +749,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
             }
 
             _redUltimateCapacityLabel.UpdateCaption(redTeam.EraserCharges.ToInvariantString(), CurrentScreenHelper);
-            if (redTeam.EraserCharges >= 15 || redTeam.Erasers.Count >= 15)
+            if (redTeam.EraserCharges >= GameCore.WarLinesCount || redTeam.Erasers.Count >= GameCore.WarLinesCount)
             {
                 _redUltimateCooldownLabel.UpdateCaption(CurrentLocalizer.GetString("SymbolInfinity"), CurrentScreenHelper);
             }

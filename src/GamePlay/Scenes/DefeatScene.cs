@@ -111,7 +111,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 _glorsStep = _totalGlorsComputed / CountTime;
 
                 // Each threat level is worth 250; threat level 3 shows 750.
-                var threatLevelBonus = _gameCore.CurrentPlayerData.ThreatLevelCurrent * 250;
+                var threatLevelBonus = _gameCore.CurrentPlayerData.ThreatLevelCurrent * GameCore.ThreatLevelReward;
 
                 _battleDurationValue.UpdateCaption(_gameCore.BattleTime.ToString(@"hh\:mm\:ss"), CurrentScreenHelper);
                 _graphoniumRefinedValue.UpdateCaption(_playerTeam.TotalGraphonium.ToInvariantString(), CurrentScreenHelper);

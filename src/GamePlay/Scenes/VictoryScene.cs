@@ -226,7 +226,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 _glorsStep = _totalGlorsComputed / CountTime;
 
                 // Example: threat level 3 gives a bonus of 750.
-                int bonusForThreatLevel = _gameCore.CurrentPlayerData.ThreatLevelCurrent * 250;
+                int bonusForThreatLevel = _gameCore.CurrentPlayerData.ThreatLevelCurrent * GameCore.ThreatLevelReward;
 
                 _battleDurationValue.UpdateCaption(_gameCore.BattleTime.ToString("hh\\:mm\\:ss"), CurrentScreenHelper);
                 _graphoniumRefinedValue.UpdateCaption(_playerTeam.TotalGraphonium.ToInvariantString(), CurrentScreenHelper);

@@ -24,7 +24,7 @@ namespace InfinityWarclicker.GamePlay.Ultimates
             // free lane is empty or all lanes are taken.
             int longestLineLength = 0;
 
-            for (int l = 0; l < 15; l++)
+            for (int l = 0; l < GameCore.WarLinesCount; l++)
             {
                 if (sourceTeam.Erasers.ContainsKey(l))
                 {

@@ -1,3 +1,4 @@
+using InfinityWarclicker.GamePlay.Attacks;
 using InfinityWarclicker.GamePlay.Graphics;
 using Microsoft.Xna.Framework;
 
@@ -19,9 +20,9 @@ namespace InfinityWarclicker.GamePlay.Units
             Defence = Owner.DefenceLevel * DefenceFactor;
             Attack = Owner.AttackLevel * AttackFactor;
             AttackInterval = 5000;
-            AttackRange = 14f;
+            AttackRange = ThermiteAttack.MaxRange;
             AttackSpread = 1;
-            StopAttackRange = 4f;
+            StopAttackRange = ThermiteAttack.MinRange;
         }
     }
 }

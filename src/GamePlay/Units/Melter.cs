@@ -1,3 +1,4 @@
+using InfinityWarclicker.GamePlay.Attacks;
 using InfinityWarclicker.GamePlay.Graphics;
 using Microsoft.Xna.Framework;
 
@@ -19,7 +20,7 @@ namespace InfinityWarclicker.GamePlay.Units
             Defence = Owner.DefenceLevel * DefenceFactor;
             Attack = Owner.AttackLevel * AttackFactor;
             AttackInterval = 3000;
-            AttackRange = 8f;
+            AttackRange = LightningAttack.DirectRange;
             AttackSpread = 2;
             StopAttackRange = 1f;
         }
