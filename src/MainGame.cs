@@ -107,13 +107,13 @@ namespace InfinityWarclicker
       // silently ignored by the handler.
       _scenes = new Dictionary<string, IScene>
       {
-        { "MainMenu", _container.Resolve<MainMenuScene>() },
-        { "Battlefield", _container.Resolve<BattlefieldScene>() },
-        { "Victory", _container.Resolve<VictoryScene>() },
-        { "Defeat", _container.Resolve<DefeatScene>() },
-        { "Settings", _container.Resolve<SettingsScene>() },
-        { "Creators", _container.Resolve<CreatorsScene>() },
-        { "Rating", _container.Resolve<RatingScene>() }
+        { SceneNavigator.MainMenu, _container.Resolve<MainMenuScene>() },
+        { SceneNavigator.Battlefield, _container.Resolve<BattlefieldScene>() },
+        { SceneNavigator.Victory, _container.Resolve<VictoryScene>() },
+        { SceneNavigator.Defeat, _container.Resolve<DefeatScene>() },
+        { SceneNavigator.Settings, _container.Resolve<SettingsScene>() },
+        { SceneNavigator.Creators, _container.Resolve<CreatorsScene>() },
+        { SceneNavigator.Rating, _container.Resolve<RatingScene>() }
       };
 
       _metrics = _container.Resolve<MetricsManager>();
@@ -137,7 +137,7 @@ namespace InfinityWarclicker
 
       // Sets _currentScene; Update and Draw dereference it, so this must succeed before the first
       // frame.
-      navigator.Navigate("MainMenu");
+      navigator.Navigate(SceneNavigator.MainMenu);
     }
 
     protected override void UnloadContent()

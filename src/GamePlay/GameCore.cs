@@ -138,10 +138,10 @@ namespace InfinityWarclicker.GamePlay
             _unitAccumulations.Add(TeamColor.Red, 0);
 
             _sceneHandlers = new Dictionary<string, Action>();
-            _sceneHandlers.Add("MainMenu", HandleMainMenu);
-            _sceneHandlers.Add("Battlefield", HandleBattlefield);
-            _sceneHandlers.Add("Victory", HandleVictory);
-            _sceneHandlers.Add("Defeat", HandleDefeat);
+            _sceneHandlers.Add(SceneNavigator.MainMenu, HandleMainMenu);
+            _sceneHandlers.Add(SceneNavigator.Battlefield, HandleBattlefield);
+            _sceneHandlers.Add(SceneNavigator.Victory, HandleVictory);
+            _sceneHandlers.Add(SceneNavigator.Defeat, HandleDefeat);
 
             _battleTime = new TimeSpan();
         }

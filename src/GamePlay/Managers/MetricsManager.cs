@@ -74,7 +74,7 @@ namespace InfinityWarclicker.GamePlay.Managers
                 _ms = 0;
                 // Outside the battlefield the counters are cleared without a report, so the first
                 // battlefield report counts only its own window.
-                if (_currentScene != "Battlefield")
+                if (_currentScene != SceneNavigator.Battlefield)
                 {
                     _clickCountPerSecond[TeamColor.Blue] = 0;
                     _clickCountPerSecond[TeamColor.Red] = 0;

@@ -132,7 +132,7 @@ namespace InfinityWarclicker.GamePlay.Managers
                 }
             }
 
-            if (_sceneNavigator.CurrentScene == "Battlefield")
+            if (_sceneNavigator.CurrentScene == SceneNavigator.Battlefield)
             {
                 foreach (var eraserLoop in _eraserLoops)
                 {
@@ -158,7 +158,7 @@ namespace InfinityWarclicker.GamePlay.Managers
         {
             // Eraser loops are paused rather than stopped, so Update can resume them on returning
             // to the battlefield.
-            if (sceneName != "Battlefield")
+            if (sceneName != SceneNavigator.Battlefield)
             {
                 foreach (var ultimateEraser in _eraserLoops.Values)
                 {

@@ -277,7 +277,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                         {
                             // The sound is requested before the action runs, so it still plays if
                             // the action switches scene.
-                            _currentEventSystem.RaiseSoundEffectRequest("ButtonEffect");
+                            _currentEventSystem.RaiseSoundEffectRequest(SoundManager.ButtonEffect);
                         }
 
                         if (_activeElements[i].ClickAction != null)

@@ -5,6 +5,7 @@ using InfinityWarclicker.Tools;
 using InfinityWarclicker.GamePlay.Units;
 using InfinityWarclicker.GamePlay.Graphics;
 using InfinityWarclicker.GamePlay.Attacks;
+using InfinityWarclicker.GamePlay.Managers;
 using InfinityWarclicker.GamePlay.Ultimates;
 
 using Microsoft.Xna.Framework.Content;
@@ -307,13 +308,13 @@ namespace InfinityWarclicker.GamePlay.Scenes
             if(this._teams[this._gameCore.EnemyColor].RefineryProtection <= 0)
             {
                 FinishUltimates();
-                this._sceneNavigator.Navigate("Victory");
+                this._sceneNavigator.Navigate(SceneNavigator.Victory);
                 return true;
             }
             if(this._teams[this._gameCore.AllyColor].RefineryProtection <= 0)
             {
                 FinishUltimates();
-                this._sceneNavigator.Navigate("Defeat");
+                this._sceneNavigator.Navigate(SceneNavigator.Defeat);
                 return true;
             }
             return false;
@@ -447,7 +448,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 // unit.
                 team.InlineUnits[line].RemoveAt(0);
                 team.TeleportingUnits[line].Add(unit);
-                this._eventSystem.RaiseSoundEffectRequest("TeleportationEffect");
+                this._eventSystem.RaiseSoundEffectRequest(SoundManager.TeleportationEffect);
             }
             return result;
         }
@@ -462,7 +463,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 unit.Animator.ChangeState(UnitState.Eliminate);
                 team.InlineUnits[line].RemoveAt(place);
                 team.EliminatingUnits[line].Add(unit);
-                this._eventSystem.RaiseSoundEffectRequest("MeltingEffect");
+                this._eventSystem.RaiseSoundEffectRequest(SoundManager.MeltingEffect);
             }
             return result;
         }
@@ -542,13 +543,13 @@ namespace InfinityWarclicker.GamePlay.Scenes
                     attack.UpdateScreenXYPosition(this._screenHelper);
                     attack.Animator.Start();
                     this._lightningAttacks.Add(attack);
-                    this._eventSystem.RaiseSoundEffectRequest("LightningEffect");
+                    this._eventSystem.RaiseSoundEffectRequest(SoundManager.LightningEffect);
                 }
                 else if(attacker is Devider)
                 {
                     PlasmaxeAttack attack = this._attackCreator.CreatePlasmaxeAttack((Devider)attacker, nearestUnit, nearestLine);
                     this._plasmaxeAttacks.Add(attack);
-                    this._eventSystem.RaiseSoundEffectRequest("PlasmaxeEffect");
+                    this._eventSystem.RaiseSoundEffectRequest(SoundManager.PlasmaxeEffect);
                 }
             }
         }
@@ -661,7 +662,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
             thermiteAttack.UpdateScreenXYPosition(this._screenHelper);
             thermiteAttack.Animator.Start();
             this._thermiteAttacks.Add(thermiteAttack);
-            this._eventSystem.RaiseSoundEffectRequest("ThermiteLaunchEffect");
+            this._eventSystem.RaiseSoundEffectRequest(SoundManager.ThermiteLaunchEffect);
         }
 
         private void PerformAttacks(float deltaTimeInSeconds, int deltaTimeInMilliseconds)
@@ -771,7 +772,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                         }
                     }
                 }
-                this._eventSystem.RaiseSoundEffectRequest("ThermiteBlastEffect");
+                this._eventSystem.RaiseSoundEffectRequest(SoundManager.ThermiteBlastEffect);
                 attack.DealDamage(targets);
             }
         }

@@ -136,7 +136,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
         {
             // Move to the main menu button
             BindActiveElement(RootPanel, new UIButton(
-                action: () => { CurrentSceneNavigator.Navigate("MainMenu"); },
+                action: () => { CurrentSceneNavigator.Navigate(SceneNavigator.MainMenu); },
                 texture: content.Load<Texture2D>("Sprites\\UIElements\\Buttons\\MainMenuButton"),
                 baseOffset: new Point(4, 4),
                 baseSize: new Point(64, 64),

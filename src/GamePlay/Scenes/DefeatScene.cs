@@ -102,7 +102,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
 
         private void EventSystem_SceneChanged(String sceneName)
         {
-            if (sceneName == "Defeat")
+            if (sceneName == SceneNavigator.Defeat)
             {
                 _time = new TimeSpan();
                 // The step spreads the total evenly over CountTime; for example 4000 glors gives a
@@ -166,7 +166,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
 
         private void Retreat()
         {
-            CurrentSceneNavigator.Navigate("MainMenu");
+            CurrentSceneNavigator.Navigate(SceneNavigator.MainMenu);
         }
     }
 }

@@ -72,10 +72,10 @@ namespace InfinityWarclicker.GamePlay.Scenes
 
             // Starts a battle; shares its navigation target with the continue button, which is
             // shown only while a battle is in progress.
-            _toBattleButton = BindActiveElement(_leftPanel, new UIButton(() => CurrentSceneNavigator.Navigate("Battlefield"), CommonContent.LongButtonSheet, new Point(0, 100), new Point(256, 64), Alignment.Start, Alignment.Start)); 
-            var ratingButton = BindActiveElement(_leftPanel, new UIButton(() => CurrentSceneNavigator.Navigate("Rating"), CommonContent.LongButtonSheet, new Point(0, 225), new Point(256, 64), Alignment.Start, Alignment.Start)); 
-            var settingsButton = BindActiveElement(_leftPanel, new UIButton(() => CurrentSceneNavigator.Navigate("Settings"), CommonContent.LongButtonSheet, new Point(0, 300), new Point(256, 64), Alignment.Start, Alignment.Start)); 
-            var creatorsButton = BindActiveElement(_leftPanel, new UIButton(() => CurrentSceneNavigator.Navigate("Creators"), CommonContent.LongButtonSheet, new Point(0, 375), new Point(256, 64), Alignment.Start, Alignment.Start)); 
+            _toBattleButton = BindActiveElement(_leftPanel, new UIButton(() => CurrentSceneNavigator.Navigate(SceneNavigator.Battlefield), CommonContent.LongButtonSheet, new Point(0, 100), new Point(256, 64), Alignment.Start, Alignment.Start)); 
+            var ratingButton = BindActiveElement(_leftPanel, new UIButton(() => CurrentSceneNavigator.Navigate(SceneNavigator.Rating), CommonContent.LongButtonSheet, new Point(0, 225), new Point(256, 64), Alignment.Start, Alignment.Start)); 
+            var settingsButton = BindActiveElement(_leftPanel, new UIButton(() => CurrentSceneNavigator.Navigate(SceneNavigator.Settings), CommonContent.LongButtonSheet, new Point(0, 300), new Point(256, 64), Alignment.Start, Alignment.Start)); 
+            var creatorsButton = BindActiveElement(_leftPanel, new UIButton(() => CurrentSceneNavigator.Navigate(SceneNavigator.Creators), CommonContent.LongButtonSheet, new Point(0, 375), new Point(256, 64), Alignment.Start, Alignment.Start)); 
             var likeButton = BindActiveElement(_leftPanel, new UIButton(_uriLauncher.LaunchAppPage, CommonContent.LongButtonSheet, new Point(0, 500), new Point(256, 64), Alignment.Start, Alignment.Start)); 
             
             BindElement(_toBattleButton, new UILabel(CommonContent.LargeBoldFont, CurrentLocalizer.GetString("CaptionToBattle"), Color.White, new Point(0, 0), Alignment.Fill, Alignment.Fill));
@@ -84,7 +84,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
             BindElement(creatorsButton, new UILabel(CommonContent.LargeBoldFont, CurrentLocalizer.GetString("CaptionCreators"), Color.White, new Point(0, 0), Alignment.Fill, Alignment.Fill));  
             BindElement(likeButton, new UILabel(CommonContent.LargeBoldFont, CurrentLocalizer.GetString("CaptionLikeIt"), Color.White, new Point(0, 0), Alignment.Fill, Alignment.Fill));
 
-            _continueBattleButton = BindActiveElement(_centralPanel, new UIButton(() => CurrentSceneNavigator.Navigate("Battlefield"), CommonContent.LongButtonSheet, new Point(0, 100), new Point(256, 64), Alignment.Fill, Alignment.Start)); 
+            _continueBattleButton = BindActiveElement(_centralPanel, new UIButton(() => CurrentSceneNavigator.Navigate(SceneNavigator.Battlefield), CommonContent.LongButtonSheet, new Point(0, 100), new Point(256, 64), Alignment.Fill, Alignment.Start)); 
             _surrenderButton = BindActiveElement(_centralPanel, new UIButton(Surrender, CommonContent.LongButtonSheet, new Point(0, 500), new Point(256, 64), Alignment.Fill, Alignment.Start)); 
             BindElement(_continueBattleButton, new UILabel(CommonContent.LargeBoldFont, CurrentLocalizer.GetString("CaptionContinue"), Color.White, new Point(0, 0), Alignment.Fill, Alignment.Fill));
             BindElement(_surrenderButton, new UILabel(CommonContent.LargeBoldFont, CurrentLocalizer.GetString("CaptionSurrender"), Color.White, new Point(0, 0), Alignment.Fill, Alignment.Fill));
@@ -127,7 +127,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
         {
             // Labels hold stale values until this runs, so entering the menu under any other scene
             // name leaves them unchanged.
-            if (sceneName == "MainMenu")
+            if (sceneName == SceneNavigator.MainMenu)
                 UpdateElements();
         }
 

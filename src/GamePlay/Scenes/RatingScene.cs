@@ -70,7 +70,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
 		/// </summary>
 		private void EventSystem_SceneChanged(string sceneName)
 		{
-			if (sceneName == "Rating")
+			if (sceneName == SceneNavigator.Rating)
 			{
 				TryGetRating();
 			}

@@ -54,7 +54,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
 		/// </summary>
 		private void CurrentEventSystem_SceneChanged(string sceneName)
 		{
-			if (sceneName == "Settings")
+			if (sceneName == SceneNavigator.Settings)
 			{
 				_isSettingsChanged = false;
 				_gameSettings = _dataManager.LoadGameSettings();

@@ -214,7 +214,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
         {
             // Entering the victory scene computes the reward and fills the static labels; leaving
             // any other way resets the counters and hides the button for the next visit.
-            if (sceneName == "Victory")
+            if (sceneName == SceneNavigator.Victory)
             {
                 _time = default;
                 // The doubled victory total, as credited on return to the menu. Computed once per
@@ -283,7 +283,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
         }
         private void PrepareToNextBattle()
         {
-            CurrentSceneNavigator.Navigate("MainMenu");
+            CurrentSceneNavigator.Navigate(SceneNavigator.MainMenu);
         }
     }
 }
