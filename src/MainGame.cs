@@ -53,8 +53,8 @@ namespace InfinityWarclicker
       _container.RegisterType<SceneNavigator>(
         new Unity.Lifetime.ContainerControlledLifetimeManager());
 
-      _container.RegisterInstance<InfinityWarclicker.ScreenHelpers.ScreenHelper>(
-        new InfinityWarclicker.ScreenHelpers.ScreenHelper(Window, _container.Resolve<EventSystem>()),
+      _container.RegisterInstance<ScreenHelper>(
+        new ScreenHelper(Window, _container.Resolve<EventSystem>()),
         new Unity.Lifetime.ContainerControlledLifetimeManager());
 
       _container.RegisterType<LocalDbContext>(
@@ -132,7 +132,6 @@ namespace InfinityWarclicker
 
       _sound.LoadContent(Content);
 
-      DataManager dataManager = _container.Resolve<DataManager>();
       gameCore.PrepareForGame();
 
       // Sets _currentScene; Update and Draw dereference it, so this must succeed before the first

@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Android.App;
 using Android.Util;
 
 namespace InfinityWarclicker.Platform
@@ -18,7 +17,7 @@ namespace InfinityWarclicker.Platform
 
       DisplayMetrics metrics = new DisplayMetrics();
 
-      ((Activity)Game.Activity).WindowManager.DefaultDisplay.GetMetrics(metrics);
+      Game.Activity.WindowManager.DefaultDisplay.GetMetrics(metrics);
 
       graphics.PreferredBackBufferWidth = metrics.WidthPixels;
       graphics.PreferredBackBufferHeight = metrics.HeightPixels;

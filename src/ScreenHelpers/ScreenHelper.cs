@@ -117,7 +117,7 @@ namespace InfinityWarclicker.ScreenHelpers
         {
             // A zero-height window yields an infinite or NaN ratio, and every derived scale
             // follows from it.
-            float screenWidthHeightRatio = (float)_gameWindow.ClientBounds.Width / (float)_gameWindow.ClientBounds.Height;
+            float screenWidthHeightRatio = (float)_gameWindow.ClientBounds.Width / _gameWindow.ClientBounds.Height;
 
             _isHorizontalAdjustment = screenWidthHeightRatio < BaseWidthHeightRatio;
 
@@ -462,10 +462,7 @@ namespace InfinityWarclicker.ScreenHelpers
                                             , parentScreenRectangle.Height
                                             , verticalAlignment);
 
-            var screenLocation = new Point(x, y);
-            var screenSize = new Point(width, height);
-
-            return new Rectangle(screenLocation, screenSize);
+            return new Rectangle(x, y, width, height);
         }
 
         private float GetScreenSize(float baseOffset

@@ -152,7 +152,7 @@ namespace InfinityWarclicker.GamePlay.AI
                 if (_aiTeam.Graphonium >= _aiTeam.DefenceFullPrice)
                 {
                     // A DefenceLevel of 0 makes the float ratio infinity, and that picks defence.
-                    if ((float)_aiTeam.AttackLevel / (float)_aiTeam.DefenceLevel > 1.5f)
+                    if ((float)_aiTeam.AttackLevel / _aiTeam.DefenceLevel > 1.5f)
                     {
                         _defencePowerUpAction(_aiTeam.OwnColor);
                     }
@@ -168,7 +168,7 @@ namespace InfinityWarclicker.GamePlay.AI
 
                 if (_aiTeam.Graphonium >= _aiTeam.AttackFullPrice)
                 {
-                    if ((float)_aiTeam.DefenceLevel / (float)_aiTeam.AttackLevel > 1.5f)
+                    if ((float)_aiTeam.DefenceLevel / _aiTeam.AttackLevel > 1.5f)
                     {
                         _attackPowerUpAction(_aiTeam.OwnColor);
                     }

@@ -80,10 +80,8 @@ namespace InfinityWarclicker.GamePlay.Managers
                     _clickCountPerSecond[TeamColor.Red] = 0;
                     return;
                 }
-                var blueCPS = _clickCountPerSecond[TeamColor.Blue];
-                var redCPS = _clickCountPerSecond[TeamColor.Red];
-                _eventSystem.RaiseCPSChanged(TeamColor.Blue, blueCPS);
-                _eventSystem.RaiseCPSChanged(TeamColor.Red, redCPS);
+                _eventSystem.RaiseCPSChanged(TeamColor.Blue, _clickCountPerSecond[TeamColor.Blue]);
+                _eventSystem.RaiseCPSChanged(TeamColor.Red, _clickCountPerSecond[TeamColor.Red]);
                 _clickCountPerSecond[TeamColor.Blue] = 0;
                 _clickCountPerSecond[TeamColor.Red] = 0;
             }
