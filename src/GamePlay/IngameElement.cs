@@ -103,12 +103,9 @@ namespace InfinityWarclicker.GamePlay
                 // The child registers itself with its parent, so constructing an element is enough
                 // to attach it.
                 _root.Nodes.Add(this);
-                _ingamePosition = ingamePosition;
             }
-            else
-            {
-                _ingamePosition = ingamePosition;
-            }
+
+            _ingamePosition = ingamePosition;
 
             _originVector = originVector;
 

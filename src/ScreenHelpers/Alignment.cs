@@ -1,14 +1,12 @@
 namespace InfinityWarclicker.ScreenHelpers
 {
     /// <summary>
-    /// Start is the near edge (left or top), End the far edge; Fill centres or stretches. Left is
-    /// the name ScreenHelper reads for the near edge.
+    /// Start is the near edge (left or top), End the far edge; Fill centres or stretches.
     /// </summary>
     public enum Alignment
     {
         Start,
         End,
-        Fill,
-        Left = Start
+        Fill
     }
 }

@@ -493,7 +493,7 @@ namespace InfinityWarclicker.ScreenHelpers
                                         , Alignment alignment)
         {
 
-            if (alignment == Alignment.Left)
+            if (alignment == Alignment.Start)
                 return screenOffset + baseOffset * _uiScale;
             else if (alignment == Alignment.Fill)
             {
@@ -503,7 +503,7 @@ namespace InfinityWarclicker.ScreenHelpers
                 return screenOffset + baseOffset * _uiScale;
             }
 
-            // Any alignment other than Left or Fill is placed from the far edge. Right and bottom
+            // Any alignment other than Start or Fill is placed from the far edge. Right and bottom
             // use the same rule, with the offset measured as the gap to that edge.
             return screenOffset + screenSize - (baseOffset + baseSize) * _uiScale;
         }

@@ -28,14 +28,7 @@ namespace InfinityWarclicker.UI
         public UIPanel(Texture2D sprite, Point baseOffset, Point baseSize, Alignment horizontalAlignment, Alignment verticalAlignment)
             : base("UIPanel", baseOffset, baseSize, horizontalAlignment, verticalAlignment)
         {
-            if (sprite != null)
-            {
-                _sprite = sprite;
-            }
-            else
-            {
-                _sprite = null;
-            }
+            _sprite = sprite;
         }
 
         #endregion
