@@ -1,5 +1,6 @@
 using InfinityWarclicker.GamePlay.Graphics;
 using InfinityWarclicker.GamePlay.Units;
+using InfinityWarclicker.ScreenHelpers;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System;
@@ -73,8 +74,8 @@ namespace InfinityWarclicker.GamePlay.Attacks
 
             var direction = target.Chest.IngamePosition - IngamePosition;
 
-            // Y is scaled by about 1/sqrt(2), presumably to match the projection of the board.
-            Rotation = (float)(Math.Atan2(direction.Y * 0.707099974155426, direction.X));
+            // Y is scaled by cos 45°, as the board's projection squashes it.
+            Rotation = (float)(Math.Atan2(direction.Y * ScreenHelper.cosA, direction.X));
 
             if (distance > ChainRange)
             {
