@@ -40,7 +40,7 @@ namespace InfinityWarclicker
       game.Run ();
 
       // Store the activity for the plugins; UriLauncher starts intents through it.
-      Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity = this;
+      CrossCurrentActivity.Current.Activity = this;
     }
 
     /// <summary>

@@ -25,8 +25,7 @@ namespace InfinityWarclicker.Platform
     {
       try
       {
-        var urid = Android.Net.Uri.Parse(uri);
-        Intent intent = new Intent(Intent.ActionView, urid);
+        Intent intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(uri));
         CrossCurrentActivity.Current.Activity.StartActivity(intent);
       }
       catch (System.Exception)
