@@ -931,14 +931,14 @@ namespace InfinityWarclicker.GamePlay.Scenes
 
             // The gap is measured as straight-line distance to the unit ahead. Units in the same
             // lane share a Y value, so this works out to the X gap.
-            float realShift = Vector2.Distance(unit.IngamePosition, onwardUnit.IngamePosition);
+            float gap = Vector2.Distance(unit.IngamePosition, onwardUnit.IngamePosition);
 
             if (unit.Animator.State != UnitState.Move)
             {
                 // An idle unit starts moving again only once a full step would still leave more
                 // than 1.5 between it and the unit ahead. That way it does not twitch between
                 // moving and idle.
-                if (realShift - ingameStep < DistanceBetweenUnits)
+                if (gap - ingameStep < DistanceBetweenUnits)
                 {
                     return;
                 }
@@ -946,7 +946,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 return;
             }
 
-            if (realShift - ingameStep > DistanceBetweenUnits)
+            if (gap - ingameStep > DistanceBetweenUnits)
             {
                 this.Move(unit, ingameStep * direction);
                 return;
@@ -954,7 +954,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
 
             // Closes the gap to exactly 1.5 and then stops. A gap of 1.8 with a step of 0.5 gives
             // a move of 0.3.
-            ingameStep = realShift - DistanceBetweenUnits;
+            ingameStep = gap - DistanceBetweenUnits;
             this.Move(unit, ingameStep * direction);
             unit.Animator.ChangeState(UnitState.Idle);
         }

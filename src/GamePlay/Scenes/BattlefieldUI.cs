@@ -626,7 +626,7 @@ namespace InfinityWarclicker.GamePlay.Scenes
 
         private void ChangeButtonsActivity()
         {
-            bool plusUltimateAvailable = false;
+            bool isUltimateAvailable = false;
             // The ultimate is offered only if some slot 0..14 has red units queued and no blue
             // eraser already placed there. It also needs at least one charge and fewer than 15
             // erasers in total.
@@ -635,14 +635,14 @@ namespace InfinityWarclicker.GamePlay.Scenes
                 if ((_teams[TeamColor.Blue].Erasers.ContainsKey(i) is false)
                     && (_teams[TeamColor.Red].InlineUnits[i].Count > 0))
                 {
-                    plusUltimateAvailable = true;
+                    isUltimateAvailable = true;
                 }
             }
-            plusUltimateAvailable = plusUltimateAvailable
+            isUltimateAvailable = isUltimateAvailable
                 && (_teams[TeamColor.Blue].EraserCharges > 0)
                 && (_teams[TeamColor.Blue].Erasers.Count < GameCore.WarLinesCount);
 
-            if (plusUltimateAvailable is false)
+            if (isUltimateAvailable is false)
             {
                 _blueUltimateButton.Disable();
             }
