@@ -543,8 +543,8 @@ namespace InfinityWarclicker.GamePlay.Scenes
                     verticalAlignment: Alignment.Fill)).Layer = newIcon.Layer;
             }
 
-            // Only the icon is tracked. The label is a child and is presumably destroyed along
-            // with it, so it is never aged separately.
+            // Only the icon is tracked. The label is its child and leaves the tree with it, so it
+            // is never aged separately.
             _temporaryPlusIcons.Add(newIcon, PlusIconLifetime);
             // Bounds must be computed at once, because the icon is created between Update passes
             // and would otherwise sit at a stale position for a frame.
